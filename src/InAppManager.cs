@@ -117,6 +117,7 @@ public class InAppManager : MonoBehaviour {
 	/// ANDROID
 
 	public static string androidKey = "YOUR_GOOGLE_PLAY_PUBLIC_KEY";
+	public static string verifyAndroidUrl = "http://www.verify-server.example/_val/verifyAndroid.php";
 	public static string latestTransaction = string.Empty;
 	
 	public void CheckAndroid(GooglePurchase purchase, Action<bool,string> _purchaseCompletionAction) 
@@ -133,7 +134,7 @@ public class InAppManager : MonoBehaviour {
 		form.AddField("signature",purchase.signature);
 		form.AddField("publicKey",androidKey);
 
-		WWW w = new WWW("http://www.verify-server.example/_val/verifyAndroid.php", form);
+		WWW w = new WWW(verifyAndroidUrl, form);
 		yield return w;
 		if (w.error != null)
 		{

@@ -1,0 +1,24 @@
+using UnityEngine;
+using System.Collections;
+
+// The animated model of a character: its Animator and the glasses it may wear.
+public class CharacterAnimator : MonoBehaviour
+{
+	// The glasses of a model that has them (none for a model without glasses).
+	public GameObject glasses;
+
+	// The Animator on the same object.
+	public Animator Animator {
+		get {
+			return GetComponent<Animator> ();
+		}
+	}
+
+	// Received by name: puts the glasses on or takes them off. A model without glasses ignores it.
+	void SetGlasses (bool wear)
+	{
+		if (glasses) {
+			glasses.SetActive (wear);
+		}
+	}
+}

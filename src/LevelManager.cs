@@ -1,0 +1,517 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+// Lays the level ahead of the players. The level stands still and the minigame managers move the
+// players along z through it: tracks taken from the current world's PoolManager are laid end to
+// end from z 0, the ones the players have left behind go back to the pool and new ones are laid
+// ahead. trackList[0] is the track the players are on. The LevelManager also places the switch
+// track when the score asks for a change of discipline and starts the change when the players
+// reach its trigger, lays the tutorial's tracks in the tutorial, and lays the coins.
+public class LevelManager : MonoBehaviour
+{
+	// A track to lay next, by name and kind (SetTrack). testing keeps laying it.
+	public static string forcedTrackName = string.Empty;
+	public static Track.trackSpecial forcedTrackSpecial = Track.trackSpecial.NONE;
+	public static Track.trackDifficulty forcedTrackDifficulty = Track.trackDifficulty.EASY;
+	public static Track.trackContent forcedTrackContent = Track.trackContent.PLAIN;
+	// A forced track that was pending when a switch track was forced, laid after it.
+	[HideInInspector]
+	public string formerForced = string.Empty;
+	[HideInInspector]
+	public Track.trackSpecial formerRect = Track.trackSpecial.NONE;
+	[HideInInspector]
+	public Track.trackDifficulty formerDiff = Track.trackDifficulty.EASY;
+	[HideInInspector]
+	public Track.trackContent formerCont = Track.trackContent.PLAIN;
+
+	[HideInInspector]
+	public List<Track> trackList = new List<Track> ();
+	// The tracks kept through a change of discipline, from the switch track on.
+	[HideInInspector]
+	public List<Track> savedTrackList = new List<Track> ();
+
+	[HideInInspector]
+	public bool isSwitchTrackPlaced = false;
+	[HideInInspector]
+	public bool isSwitchingMinigame = false;
+	// A switch track is due: it is laid as the next track.
+	[HideInInspector]
+	public bool placingSwitch = false;
+	[HideInInspector]
+	public bool isCannonTrackPlaced = false;
+	[HideInInspector]
+	public int TTracksSpawned = 0;
+	// The chance of a T track (cycling) that a game starts with.
+	public float TTrackProc = 0.1f;
+	// Keeps laying the forced track, to try it out.
+	public bool testing = false;
+	// Where the next track is laid: the length laid so far.
+	[HideInInspector]
+	public float trackLength = 0f;
+	[HideInInspector]
+	public float maxScoreToCheck = 0f;
+	// Tracks laid without a powerup of a kind before one of it is sure to spawn (GetRandomPowerupType).
+	public int tracksWithoutPowerups = 3;
+	[HideInInspector]
+	public int curTracksWithoutMagnets = 0;
+	[HideInInspector]
+	public int curTracksWithoutBoosts = 0;
+	[HideInInspector]
+	public int curTracksWithoutShields = 0;
+	[HideInInspector]
+	public int curTracksWithoutCoinsx2 = 0;
+
+	// How many tracks are laid out at a time, the first being the one the players are on.
+	public int tracksAhead = 5;
+	// Harder tracks are laid from these scores on.
+	public float mediumTrackScore = 500f;
+	public float hardTrackScore = 1500f;
+	// The chance of the cannon track, laid once a game.
+	public float cannonTrackProc = 0.05f;
+	// The row of coins laid on a COINS or OBSTACLES track, above the discipline's ground.
+	public int coinsPerTrack = 8;
+	public float coinHeight = 1f;
+	// A living player this close to a coin (from the middle of its body) picks it up.
+	public float coinPickupDistance = 1.2f;
+
+	float currentTTrackProbability = 0f;
+	// The leaderboard entries the run is played against.
+	object leaderboardUsers;
+	// Tutorial tracks of the discipline being laid that are laid already.
+	int tutorialTrackIndex = 0;
+	// The switch track whose change has been made (or started).
+	Track passedSwitch;
+	bool coinsx2 = false;
+	Dictionary<Track, List<GameObject>> trackCoins = new Dictionary<Track, List<GameObject>> ();
+
+	void Update ()
+	{
+		if (trackList.Count == 0)
+			return;
+
+		GameManager gm = GameManager.SharedInstance ();
+		float playerZ = gm.currentMinigameManager.players [0].mTransform.position.z;
+
+		// The tracks the players have left go back to the pool, and as many are laid ahead.
+		while (trackList.Count > 0 && trackList [0].transform.position.z + trackList [0].length <= playerZ) {
+			ReturnTrack (trackList [0]);
+			trackList.RemoveAt (0);
+			AppendTrack ();
+		}
+
+		if (gm.currentGameState == GameManager.gameState.PLAYING) {
+			PickUpCoins (gm);
+		}
+
+		// Enough score since the last change asks for a switch track (not in the tutorial, which
+		// places its own, nor in practice).
+		if (!gm.isTutorialActive && !gm.practiceMode && !placingSwitch && !isSwitchTrackPlaced && gm.PartialScore >= gm.partialScoreLimitToChangeMinigame) {
+			placingSwitch = true;
+		}
+
+		// Reaching the trigger of a switch track changes the discipline; in the air (a boost or a
+		// bomb) the players hop to the next discipline of the sequence.
+		if (!isSwitchingMinigame && gm.currentGameState == GameManager.gameState.PLAYING) {
+			for (int i = 0; i < trackList.Count && i < 2; i++) {
+				Track track = trackList [i];
+				if (track.special == Track.trackSpecial.SWITCH && track != passedSwitch && track.minigameSwitchTrigger && track.minigameSwitchTrigger.position.z <= playerZ) {
+					passedSwitch = track;
+					if (gm.IsBoostActive || gm.isBombBoostActive) {
+						gm.ChangeMinigameSpecial (gm.minigameSequence [(gm.currentMinigameSequenceIndex + 1) % gm.minigameSequence.Count]);
+					}
+					else {
+						gm.MinigameSwitch ();
+					}
+					break;
+				}
+			}
+		}
+	}
+
+	public void SetTrack (string trackName, Track.trackSpecial special, Track.trackDifficulty difficulty, Track.trackContent content)
+	{
+		forcedTrackName = trackName;
+		forcedTrackSpecial = special;
+		forcedTrackDifficulty = difficulty;
+		forcedTrackContent = content;
+	}
+
+	/// <summary>
+	/// Takes the level down: its tracks go back to the pool and the next track is laid at z 0.
+	/// Without a full reset the tracks kept in savedTrackList stay out (a change of discipline lays
+	/// them again); a full reset returns them too and starts the level's state over.
+	/// </summary>
+	public void ResetLevel (bool fullReset)
+	{
+		for (int i = 0; i < trackList.Count; i++) {
+			if (fullReset || !savedTrackList.Contains (trackList [i])) {
+				ReturnTrack (trackList [i]);
+			}
+		}
+		trackList.Clear ();
+		trackLength = 0f;
+
+		if (fullReset) {
+			for (int i = 0; i < savedTrackList.Count; i++) {
+				if (savedTrackList [i].gameObject.activeSelf) {
+					ReturnTrack (savedTrackList [i]);
+				}
+			}
+			savedTrackList.Clear ();
+			isSwitchTrackPlaced = false;
+			placingSwitch = false;
+			passedSwitch = null;
+			tutorialTrackIndex = 0;
+			TTracksSpawned = 0;
+		}
+	}
+
+	/// <summary>
+	/// Lays the first tracks from trackLength on, for the current discipline: the forced track first
+	/// (the switch track the players are on after a change), then, with keepSavedTracks, the tracks
+	/// kept through the change, then new ones up to tracksAhead.
+	/// </summary>
+	public void TrackSetup (bool keepSavedTracks)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		gm.currentMinigameSpawning = gm.currentMinigameType;
+
+		// Tracks still laid out (and not kept) go back first.
+		for (int i = 0; i < trackList.Count; i++) {
+			if (!savedTrackList.Contains (trackList [i])) {
+				ReturnTrack (trackList [i]);
+			}
+		}
+		trackList.Clear ();
+
+		List<Track> saved = new List<Track> (savedTrackList);
+		savedTrackList.Clear ();
+		if (!keepSavedTracks) {
+			for (int i = 0; i < saved.Count; i++) {
+				ReturnTrack (saved [i]);
+			}
+			saved.Clear ();
+		}
+
+		// A forced switch track takes the place of the kept one.
+		if (saved.Count > 0 && saved [0].special == Track.trackSpecial.SWITCH && !string.IsNullOrEmpty (forcedTrackName) && forcedTrackSpecial == Track.trackSpecial.SWITCH) {
+			ReturnTrack (saved [0]);
+			saved.RemoveAt (0);
+		}
+
+		Track forced = TakeForcedTrack ();
+		if (forced) {
+			PlaceTrack (forced);
+		}
+		for (int i = 0; i < saved.Count; i++) {
+			PlaceTrack (saved [i]);
+		}
+
+		// A switch track under the players is the one whose change has just been made.
+		if (trackList.Count > 0 && trackList [0].special == Track.trackSpecial.SWITCH) {
+			passedSwitch = trackList [0];
+			isSwitchTrackPlaced = false;
+			placingSwitch = false;
+		}
+
+		while (trackList.Count < tracksAhead) {
+			int count = trackList.Count;
+			AppendTrack ();
+			if (trackList.Count == count)
+				break;
+		}
+	}
+
+	public void SetCurrentTTrackProbability (float probability)
+	{
+		currentTTrackProbability = probability;
+	}
+
+	public void SetLeaderboardUsersForCurrentGame (object users)
+	{
+		leaderboardUsers = users;
+	}
+
+	/// <summary>
+	/// Gives the coins laid out the look of doubled coins, or back the normal one; coins laid
+	/// meanwhile take the same.
+	/// </summary>
+	public void SwapCoins (bool doubled)
+	{
+		coinsx2 = doubled;
+		foreach (List<GameObject> coins in trackCoins.Values) {
+			for (int i = 0; i < coins.Count; i++) {
+				coins [i].GetComponent<Renderer> ().sharedMaterial = CoinMaterial ();
+			}
+		}
+	}
+
+	// The coins of the tracks the players are on and next that a living player touches.
+	void PickUpCoins (GameManager gm)
+	{
+		List<PlayerController> players = gm.currentMinigameManager.players;
+		for (int i = 0; i < trackList.Count && i < 2; i++) {
+			List<GameObject> coins;
+			if (!trackCoins.TryGetValue (trackList [i], out coins))
+				continue;
+			for (int j = 0; j < coins.Count; j++) {
+				if (!coins [j].activeSelf)
+					continue;
+				for (int k = 0; k < players.Count; k++) {
+					if (players [k].isAlive && Vector3.Distance (coins [j].transform.position, players [k].mTransform.position + Vector3.up) <= coinPickupDistance) {
+						coins [j].SetActive (false);
+						gm.AddCoins (1);
+						break;
+					}
+				}
+			}
+		}
+	}
+
+	// Lays the next track at the end of the level.
+	void AppendTrack ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		Track track = TakeForcedTrack ();
+
+		// The tutorial lays its tracks of the discipline in order; when they run out the switch
+		// track to the next discipline of the rotation is due.
+		if (!track && gm.isTutorialActive && !isSwitchTrackPlaced) {
+			track = TakeTutorialTrack (gm.currentMinigameSpawning);
+			if (!track) {
+				placingSwitch = true;
+			}
+		}
+		if (!track && placingSwitch && !isSwitchTrackPlaced) {
+			track = TakeSwitchTrack ();
+		}
+		// After the switch track, the next discipline's tutorial tracks, unless the rotation is
+		// back at its first discipline, where the tutorial ends.
+		if (!track && gm.isTutorialActive && gm.currentMinigameSpawning != gm.minigameSequence [0]) {
+			track = TakeTutorialTrack (gm.currentMinigameSpawning);
+		}
+		if (!track) {
+			track = TakeRegularTrack ();
+		}
+		if (track) {
+			PlaceTrack (track);
+		}
+	}
+
+	void PlaceTrack (Track track)
+	{
+		track.gameObject.SetActive (true);
+		track.transform.position = new Vector3 (0f, 0f, trackLength);
+		trackLength += track.length;
+		trackList.Add (track);
+		if (!trackCoins.ContainsKey (track) && track.content != Track.trackContent.PLAIN) {
+			LayCoins (track);
+		}
+	}
+
+	// Back to the pool, as it was laid: coins returned, obstacles reset and still, tide off.
+	void ReturnTrack (Track track)
+	{
+		List<GameObject> coins;
+		if (trackCoins.TryGetValue (track, out coins)) {
+			Transform itemsPool = GameManager.SharedInstance ().poolManagerItems.mTransform;
+			for (int i = 0; i < coins.Count; i++) {
+				coins [i].SetActive (false);
+				coins [i].transform.parent = itemsPool;
+			}
+			trackCoins.Remove (track);
+		}
+		for (int i = 0; i < track.movingObstacles.Count; i++) {
+			track.movingObstacles [i].DisableMovement (true);
+		}
+		Obstacle[] obstacles = track.GetComponentsInChildren<Obstacle> (true);
+		for (int i = 0; i < obstacles.Length; i++) {
+			obstacles [i].Reset ();
+		}
+		for (int i = 0; i < track.tideObjects.Count; i++) {
+			track.tideObjects [i].SetTideActive (false);
+		}
+		track.hasRotated = false;
+		track.gameObject.SetActive (false);
+	}
+
+	// A row of coins along one lane of the track.
+	void LayCoins (Track track)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		PoolManager items = gm.poolManagerItems;
+		Vector3 lanes = track.minigame == GameManager.minigameType.MINIGAME04 ? gm.MG4LanesX : gm.MG1LanesX;
+		int lane = Random.Range (0, 3);
+		float x = lane == 0 ? lanes.x : (lane == 1 ? lanes.y : lanes.z);
+		float y = ManagerFor (track.minigame).minigameReferenceHeight + coinHeight;
+
+		List<GameObject> laid = new List<GameObject> ();
+		for (int i = 0; i < items.coins.Count && laid.Count < coinsPerTrack; i++) {
+			GameObject coin = items.coins [i];
+			if (coin.activeSelf || coin.transform.parent != items.mTransform)
+				continue;
+			coin.transform.parent = track.transform;
+			coin.transform.localPosition = new Vector3 (x, y, (laid.Count + 1) * track.length / (coinsPerTrack + 1));
+			coin.GetComponent<Renderer> ().sharedMaterial = CoinMaterial ();
+			coin.SetActive (true);
+			laid.Add (coin);
+		}
+		trackCoins [track] = laid;
+	}
+
+	Material CoinMaterial ()
+	{
+		PoolManager items = GameManager.SharedInstance ().poolManagerItems;
+		return coinsx2 ? items.coinx2Material : items.coinMaterial;
+	}
+
+	MinigameManager ManagerFor (GameManager.minigameType minigame)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		switch (minigame) {
+			case GameManager.minigameType.MINIGAME02:
+				return gm.minigame02Manager;
+			case GameManager.minigameType.MINIGAME03:
+				return gm.minigame03Manager;
+			case GameManager.minigameType.MINIGAME04:
+				return gm.minigame04Manager;
+			default:
+				return gm.minigame01Manager;
+		}
+	}
+
+	// The forced track, if one is set and free in the pool. It is used up unless testing, and a
+	// former forced track becomes the forced one.
+	Track TakeForcedTrack ()
+	{
+		if (string.IsNullOrEmpty (forcedTrackName))
+			return null;
+
+		PoolManager pool = GameManager.SharedInstance ().poolManager;
+		Track found = FindForced (pool.switchTracks);
+		if (!found) {
+			found = FindForced (pool.tracks);
+		}
+		if (!found) {
+			found = FindForced (pool.tutorialTracks);
+		}
+		if (!found)
+			return null;
+
+		if (!testing) {
+			forcedTrackName = formerForced;
+			forcedTrackSpecial = formerRect;
+			forcedTrackDifficulty = formerDiff;
+			forcedTrackContent = formerCont;
+			formerForced = string.Empty;
+		}
+		return found;
+	}
+
+	Track FindForced (List<Track> tracks)
+	{
+		for (int i = 0; i < tracks.Count; i++) {
+			Track track = tracks [i];
+			if (!track.gameObject.activeSelf && track.name.Split (new char[]{'('}) [0] == forcedTrackName && track.special == forcedTrackSpecial && track.difficulty == forcedTrackDifficulty && track.content == forcedTrackContent) {
+				return track;
+			}
+		}
+		return null;
+	}
+
+	// The switch track from the discipline being laid to the next one of the sequence, after which
+	// the next one is laid.
+	Track TakeSwitchTrack ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		GameManager.minigameType next = gm.minigameSequence [(gm.currentMinigameSequenceIndex + 1) % gm.minigameSequence.Count];
+		Track track = gm.poolManager.GetRandomSwitchTrack (gm.currentMinigameSpawning, next);
+		if (!track || track.gameObject.activeSelf)
+			return null;
+		isSwitchTrackPlaced = true;
+		gm.currentMinigameSpawning = next;
+		tutorialTrackIndex = 0;
+		return track;
+	}
+
+	// The next tutorial track of the discipline, in the pool's sorted order.
+	Track TakeTutorialTrack (GameManager.minigameType minigame)
+	{
+		List<Track> tutorialTracks = GameManager.SharedInstance ().poolManager.tutorialTracks;
+		int index = 0;
+		for (int i = 0; i < tutorialTracks.Count; i++) {
+			if (tutorialTracks [i].minigame != minigame)
+				continue;
+			if (index == tutorialTrackIndex) {
+				if (tutorialTracks [i].gameObject.activeSelf)
+					return null;
+				tutorialTrackIndex++;
+				return tutorialTracks [i];
+			}
+			index++;
+		}
+		return null;
+	}
+
+	// A free track of the discipline being laid: a PLAIN one to start a level on, otherwise one up
+	// to the difficulty of the score, now and then the cannon track (once a game) or, cycling, a
+	// T track.
+	Track TakeRegularTrack ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		GameManager.minigameType minigame = gm.currentMinigameSpawning;
+		bool start = trackList.Count == 0;
+
+		Track.trackSpecial special = Track.trackSpecial.NONE;
+		if (!start && !gm.isTutorialActive) {
+			if (!isCannonTrackPlaced && Random.value < cannonTrackProc) {
+				special = Track.trackSpecial.CANNON;
+			}
+			else if (minigame == GameManager.minigameType.MINIGAME02 && Random.value < currentTTrackProbability) {
+				special = Track.trackSpecial.T;
+			}
+		}
+
+		Track.trackDifficulty difficulty = Track.trackDifficulty.HARD;
+		if (gm.singleScore < mediumTrackScore) {
+			difficulty = Track.trackDifficulty.EASY;
+		}
+		else if (gm.singleScore < hardTrackScore) {
+			difficulty = Track.trackDifficulty.MEDIUM;
+		}
+
+		List<Track> candidates = Candidates (minigame, special, difficulty, start);
+		if (candidates.Count == 0) {
+			special = Track.trackSpecial.NONE;
+			candidates = Candidates (minigame, special, difficulty, start);
+		}
+		if (candidates.Count == 0) {
+			candidates = Candidates (minigame, special, Track.trackDifficulty.HARD, false);
+		}
+		if (candidates.Count == 0)
+			return null;
+
+		Track track = candidates [Random.Range (0, candidates.Count)];
+		if (track.special == Track.trackSpecial.T) {
+			TTracksSpawned++;
+		}
+		else if (track.special == Track.trackSpecial.CANNON) {
+			isCannonTrackPlaced = true;
+		}
+		return track;
+	}
+
+	List<Track> Candidates (GameManager.minigameType minigame, Track.trackSpecial special, Track.trackDifficulty difficulty, bool plainOnly)
+	{
+		List<Track> tracks = GameManager.SharedInstance ().poolManager.tracks;
+		List<Track> candidates = new List<Track> ();
+		for (int i = 0; i < tracks.Count; i++) {
+			Track track = tracks [i];
+			if (track.minigame == minigame && track.special == special && track.difficulty <= difficulty && !track.gameObject.activeSelf && (!plainOnly || track.content == Track.trackContent.PLAIN)) {
+				candidates.Add (track);
+			}
+		}
+		return candidates;
+	}
+}
