@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The game runs on one static player loop, so the tests run one at a time.
+[assembly: CollectionBehavior (DisableTestParallelization = true)]
+
+// Each test builds the example's scene afresh, with its own saved data, and runs its first frame (the Starts).
+public abstract class GameTest : IDisposable
+{
+	protected GameManager gm;
+
+	protected GameTest ()
+	{
+		PlayerPrefs.path = Path.Combine (Path.GetTempPath (), "runner-game-test-" + Guid.NewGuid () + ".txt");
+		GameSocialManager.completedAchievements.Clear ();
+		GoogleAnalytics.Client.Clear ();
+		IAP.Reset ();
+		AdNetwork.Reset ();
+		gm = Scene.Build ();
+		UnityEngine.Random.seed = 1;
+		PlayerLoop.Frame ();
+	}
+
+	// The menu's play button.
+	protected void Play ()
+	{
+		UIManager.instance.HideMain ();
+		UIManager.instance.ShowInGame ();
+		gm.StopWarmUp ();
+		gm.StartGame ();
+	}
+
+	public void Dispose ()
+	{
+		PlayerLoop.Clear ();
+		File.Delete (PlayerPrefs.path);
+	}
+}
