@@ -30,11 +30,24 @@ public static partial class Scene
 		tutorialManager.speedReduceRate = 10f;
 		gm.tutorialManager = tutorialManager;
 
-		GameObject poolObject = new GameObject ("PoolManager_Barcelona");
+		BuildPool (gm, AmbientManager.world.Barcelona);
+
+		GameObject itemsObject = new GameObject ("PoolManagerItems");
+		PoolManager items = itemsObject.AddComponent<PoolManager> ();
+		items.coinInstances = 120;
+		items.coinMaterial = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coin" };
+		items.coinx2Material = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coinx2" };
+		gm.poolManagerItems = items;
+	}
+
+	// A world's pool, as its scene holds it (tagged "PoolManager"): its skybox, the sea and the tracks.
+	public static PoolManager BuildPool (GameManager gm, AmbientManager.world world)
+	{
+		GameObject poolObject = new GameObject ("PoolManager_" + world);
 		poolObject.tag = "PoolManager";
 		PoolManager pool = poolObject.AddComponent<PoolManager> ();
 
-		GameObject skyboxObject = new GameObject ("Skybox_Barcelona");
+		GameObject skyboxObject = new GameObject ("Skybox_" + world);
 		skyboxObject.transform.SetParent (poolObject.transform, false);
 		skyboxObject.AddComponent<MeshRenderer> ();
 		pool.skybox = skyboxObject.transform;
@@ -56,13 +69,7 @@ public static partial class Scene
 		BuildSwimmingTracks (pool, gm);
 		BuildSwitchTracks (pool);
 		BuildTutorialTracks (pool, gm);
-
-		GameObject itemsObject = new GameObject ("PoolManagerItems");
-		PoolManager items = itemsObject.AddComponent<PoolManager> ();
-		items.coinInstances = 120;
-		items.coinMaterial = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coin" };
-		items.coinx2Material = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coinx2" };
-		gm.poolManagerItems = items;
+		return pool;
 	}
 
 	static void BuildRunningTracks (PoolManager pool, GameManager gm)
@@ -133,6 +140,11 @@ public static partial class Scene
 			track.wallHolder = NewTrackPart (track, "WallHolder", new Vector3 (0f, 0f, track.length - 5f));
 			track.leftEnd = NewTrackPart (track, "LeftEnd", new Vector3 (lanes.x, 0f, track.length));
 			track.rightEnd = NewTrackPart (track, "RightEnd", new Vector3 (lanes.z, 0f, track.length));
+			// The trampoline before the wall, on a side lane: the diver comes down on the other side.
+			PlayerController.lane side = i % 2 == 0 ? PlayerController.lane.LEFT : PlayerController.lane.RIGHT;
+			Trampoline trampoline = NewTrackPart (track, "Trampoline", new Vector3 (side == PlayerController.lane.LEFT ? lanes.x : lanes.z, 0f, track.length - 15f)).gameObject.AddComponent<Trampoline> ();
+			trampoline.lane = side;
+			trampoline.trampolineForce = 12f;
 		}
 	}
 

@@ -52,6 +52,12 @@ public class AudioManager : MonoBehaviour
 		Instance = this;
 	}
 
+	// The game opens on the menu, with its music.
+	void Start ()
+	{
+		PlayClip (menuMusic [menuMusicIndex], true, soundType.MUSIC);
+	}
+
 	void Update ()
 	{
 		acumCoinPitchTime += Time.deltaTime;

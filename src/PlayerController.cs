@@ -99,7 +99,10 @@ public class PlayerController : MonoBehaviour
 		if ((raising && !stopRaise) || (tide.enabled && tide.isActive))
 			return;
 
+		// Nothing moves while the game is paused (PauseGame keeps the velocity for the resume).
 		GameManager gm = GameManager.SharedInstance ();
+		if (gm.isPaused)
+			return;
 		float ground = gm.currentMinigameManager.minigameReferenceHeight;
 		float lastY = mTransform.position.y;
 

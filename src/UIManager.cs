@@ -273,6 +273,18 @@ public class UIManager : MonoBehaviour
 		instance.dead.SetActive (true);
 	}
 
+	// The dead panel's button: pays the price ShowDead showed (doubling with each use) and revives.
+	public void ReviveWithDiamonds ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		int price = (int)Mathf.Pow (2, gm.diamondRevivesAllowed - gm.currentDiamondRevivesLeft);
+		if (gm.currentDiamondRevivesLeft > 0 && gm.TotalDiamonds >= price) {
+			gm.TotalDiamonds -= price;
+			gm.currentDiamondRevivesLeft--;
+			gm.ReviveGame ();
+		}
+	}
+
 	// The medallion revives the player for free once its notice has shown.
 	public static void ShowMedallionused ()
 	{

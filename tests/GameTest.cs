@@ -13,6 +13,9 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest ()
 	{
+		string server = StubServer.Start ();
+		InAppManager.verifyAndroidUrl = server + "_val/verifyAndroid.php";
+		SendDeathValues.url = server + "death.php";
 		PlayerPrefs.path = Path.Combine (Path.GetTempPath (), "runner-game-test-" + Guid.NewGuid () + ".txt");
 		GameSocialManager.completedAchievements.Clear ();
 		GoogleAnalytics.Client.Clear ();
