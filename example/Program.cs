@@ -32,7 +32,6 @@ public static class Program
 		Console.WriteLine ("Run started: state " + gm.currentGameState + ", record label " + UIManager.instance.maxScoreLabel.text);
 		for (int second = 1; second <= 3; second++) {
 			PlayerLoop.Run (1f);
-			gm.AddCoins (1);
 			Console.WriteLine ("After " + second + " s: score " + Mathf.RoundToInt (gm.singleScore) + ", coins " + gm.singleCoins + ", speed " + gm.CurGameSpeed.ToString ("F2"));
 		}
 		PrintScreen ();
