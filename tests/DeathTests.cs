@@ -18,11 +18,6 @@ public class DeathTests : GameTest
 		get { return GoogleAnalytics.Client.hits; }
 	}
 
-	float Stat (CollectableManager.statType type)
-	{
-		return gm.collectableManager.stats [(int)type];
-	}
-
 	string State (PlayerController.character character)
 	{
 		return MG01AnimController.GetAnimatorController (character).Animator.currentState;

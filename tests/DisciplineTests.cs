@@ -22,11 +22,6 @@ public class DisciplineTests : GameTest
 		gm.ForcedInvincibility = true;
 	}
 
-	float Stat (ST stat)
-	{
-		return gm.collectableManager.stats [(int)stat];
-	}
-
 	[Fact]
 	public void SwitchChangesDisciplineOnTheSwitchTrack ()
 	{

@@ -35,6 +35,11 @@ public abstract class GameTest : IDisposable
 		gm.StartGame ();
 	}
 
+	protected float Stat (CollectableManager.statType stat)
+	{
+		return gm.collectableManager.stats [(int)stat];
+	}
+
 	public void Dispose ()
 	{
 		PlayerLoop.Clear ();

@@ -4,11 +4,6 @@ using Xunit;
 
 public class PlayTests : GameTest
 {
-	float Stat (CollectableManager.statType type)
-	{
-		return gm.collectableManager.stats [(int)type];
-	}
-
 	AudioSource Music (AudioClip[] clips)
 	{
 		return AudioManager.Instance.musicSources [clips [0]];
