@@ -52,4 +52,9 @@ public class GoogleAnalyticsClient
 	{
 		return number.ToString (CultureInfo.InvariantCulture);
 	}
+
+	static string Text (int number)
+	{
+		return number.ToString (CultureInfo.InvariantCulture);
+	}
 }

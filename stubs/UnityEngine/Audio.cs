@@ -18,46 +18,21 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool mute;
 		public bool isPlaying;
 		public float time;
-		public AudioClip lastOneShot;
-		bool paused;
 
 		public void Play ()
 		{
 			isPlaying = true;
-			paused = false;
 			time = 0f;
 		}
 
 		public void Stop ()
 		{
 			isPlaying = false;
-			paused = false;
 			time = 0f;
 		}
 
-		public void Pause ()
-		{
-			if (isPlaying) {
-				isPlaying = false;
-				paused = true;
-			}
-		}
-
-		public void UnPause ()
-		{
-			if (paused) {
-				isPlaying = true;
-				paused = false;
-			}
-		}
-
-		public void PlayOneShot (AudioClip clip, float volumeScale = 1f)
-		{
-			lastOneShot = clip;
-			isPlaying = true;
-		}
+		public void Pause () { isPlaying = false; }
 	}
 }

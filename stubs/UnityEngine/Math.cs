@@ -24,8 +24,6 @@ namespace UnityEngine
 		public static Vector3 up { get { return new Vector3 (0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3 (0f, -1f, 0f); } }
 		public static Vector3 forward { get { return new Vector3 (0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3 (0f, 0f, -1f); } }
-		public static Vector3 left { get { return new Vector3 (-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3 (1f, 0f, 0f); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt (sqrMagnitude); } }
@@ -83,50 +81,25 @@ namespace UnityEngine
 			this.x = x;
 			this.y = y;
 		}
-
-		public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2 (a.x + b.x, a.y + b.y); }
-		public static Vector2 operator - (Vector2 a, Vector2 b) { return new Vector2 (a.x - b.x, a.y - b.y); }
-		public static Vector2 operator * (Vector2 a, float d) { return new Vector2 (a.x * d, a.y * d); }
-		public static Vector2 operator * (float d, Vector2 a) { return new Vector2 (a.x * d, a.y * d); }
-		public override string ToString () { return string.Format (CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
 	}
 
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 		public static float Max (float a, float b) { return a > b ? a : b; }
 		public static int Max (int a, int b) { return a > b ? a : b; }
 		public static float Min (float a, float b) { return a < b ? a : b; }
 		public static int Min (int a, int b) { return a < b ? a : b; }
-		public static float Abs (float f) { return Math.Abs (f); }
-		public static int Abs (int i) { return Math.Abs (i); }
 		public static float Pow (float f, float p) { return (float)Math.Pow (f, p); }
 		public static float Sqrt (float f) { return (float)Math.Sqrt (f); }
 		public static float Sin (float f) { return (float)Math.Sin (f); }
-		public static float Cos (float f) { return (float)Math.Cos (f); }
 		public static float Clamp (float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp (int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01 (float value) { return Clamp (value, 0f, 1f); }
 		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
 		public static int RoundToInt (float f) { return (int)Math.Round (f); }
-		public static int FloorToInt (float f) { return (int)Math.Floor (f); }
 		public static int CeilToInt (float f) { return (int)Math.Ceiling (f); }
-		public static float Sign (float f) { return f >= 0f ? 1f : -1f; }
-
-		public static float MoveTowards (float current, float target, float maxDelta)
-		{
-			if (Math.Abs (target - current) <= maxDelta) {
-				return target;
-			}
-			return current + Sign (target - current) * maxDelta;
-		}
-
-		public static bool Approximately (float a, float b)
-		{
-			return Math.Abs (b - a) < Math.Max (1e-6f * Math.Max (Math.Abs (a), Math.Abs (b)), Epsilon * 8f);
-		}
 	}
 
 	public static class Random
@@ -162,13 +135,6 @@ namespace UnityEngine
 		}
 
 		public static Color white { get { return new Color (1f, 1f, 1f); } }
-		public static Color black { get { return new Color (0f, 0f, 0f); } }
-		public static Color clear { get { return new Color (0f, 0f, 0f, 0f); } }
-		public static Color red { get { return new Color (1f, 0f, 0f); } }
-		public static Color green { get { return new Color (0f, 1f, 0f); } }
-		public static Color blue { get { return new Color (0f, 0f, 1f); } }
-		public static Color yellow { get { return new Color (1f, 0.92156863f, 0.015686275f); } }
-		public static Color gray { get { return new Color (0.5f, 0.5f, 0.5f); } }
 
 		public override string ToString ()
 		{

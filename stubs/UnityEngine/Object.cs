@@ -160,16 +160,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject Find (string name)
-		{
-			foreach (GameObject go in PlayerLoop.objects) {
-				if (go.name == name && go.activeInHierarchy) {
-					return go;
-				}
-			}
-			return null;
-		}
-
 		internal override void DestroyNow ()
 		{
 			if (destroyed) {
@@ -341,13 +331,15 @@ namespace UnityEngine
 
 		public void CancelInvoke () { PlayerLoop.invokes.RemoveAll (i => i.owner == this); }
 		public void CancelInvoke (string methodName) { PlayerLoop.invokes.RemoveAll (i => i.owner == this && i.methodName == methodName); }
-		public bool IsInvoking (string methodName) { return PlayerLoop.invokes.Exists (i => i.owner == this && i.methodName == methodName); }
 	}
 
 	// Finds methods by name through the class hierarchy (public or private), cached per type.
 	static class Messages
 	{
 		static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo> ();
+		static readonly Dictionary<(Type, string), MethodInfo> coroutineCache = new Dictionary<(Type, string), MethodInfo> ();
+		// Keyed by the value's type (null for a null value): the match depends on nothing else of the value.
+		static readonly Dictionary<(Type, string, Type), MethodInfo> messageCache = new Dictionary<(Type, string, Type), MethodInfo> ();
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		public static MethodInfo Find (Type type, string name)
@@ -362,7 +354,12 @@ namespace UnityEngine
 
 		public static MethodInfo FindCoroutine (Type type, string name)
 		{
-			return Search (type, name, mi => mi.GetParameters ().Length <= 1 && typeof (IEnumerator).IsAssignableFrom (mi.ReturnType));
+			MethodInfo m;
+			if (!coroutineCache.TryGetValue ((type, name), out m)) {
+				m = Search (type, name, mi => mi.GetParameters ().Length <= 1 && typeof (IEnumerator).IsAssignableFrom (mi.ReturnType));
+				coroutineCache [(type, name)] = m;
+			}
+			return m;
 		}
 
 		// A method taking the value is preferred; one without parameters receives the message too.
@@ -370,14 +367,18 @@ namespace UnityEngine
 		{
 			MethodInfo m = null;
 			if (hasValue) {
-				m = Search (type, name, mi => {
-					ParameterInfo[] ps = mi.GetParameters ();
-					if (ps.Length != 1) {
-						return false;
-					}
-					Type p = ps [0].ParameterType;
-					return value == null ? !p.IsValueType || Nullable.GetUnderlyingType (p) != null : p.IsInstanceOfType (value);
-				});
+				Type valueType = value != null ? value.GetType () : null;
+				if (!messageCache.TryGetValue ((type, name, valueType), out m)) {
+					m = Search (type, name, mi => {
+						ParameterInfo[] ps = mi.GetParameters ();
+						if (ps.Length != 1) {
+							return false;
+						}
+						Type p = ps [0].ParameterType;
+						return valueType == null ? !p.IsValueType || Nullable.GetUnderlyingType (p) != null : p.IsAssignableFrom (valueType);
+					});
+					messageCache [(type, name, valueType)] = m;
+				}
 			}
 			return m ?? Find (type, name);
 		}

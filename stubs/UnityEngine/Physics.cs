@@ -39,8 +39,9 @@ namespace UnityEngine
 					}
 					Vector3 scale = go.transform.localScale;
 					Vector3 half = new Vector3 (box.size.x * scale.x, box.size.y * scale.y, box.size.z * scale.z) * 0.5f;
-					Vector3 min = go.transform.position + box.center - half;
-					Vector3 max = go.transform.position + box.center + half;
+					Vector3 worldCenter = go.transform.position + box.center;
+					Vector3 min = worldCenter - half;
+					Vector3 max = worldCenter + half;
 					float d;
 					if (Enter (origin, dir, min, max, out d) && d <= best) {
 						best = d;

@@ -19,10 +19,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -46,7 +42,6 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; internal set; }
@@ -106,12 +101,10 @@ namespace UnityEngine
 					Time.time = (float)fixedTime;
 					Time.deltaTime = Time.fixedDeltaTime;
 					Send ("FixedUpdate");
-					Resume (c => c.waitFor is WaitForFixedUpdate);
 				}
 				time += dt;
 				Time.time = (float)time;
 				Time.deltaTime = (float)dt;
-				Time.unscaledDeltaTime = frameTime;
 
 				RunStarts ();
 				Send ("Update");
@@ -158,7 +151,7 @@ namespace UnityEngine
 			laterDestroys.Clear ();
 			loading.Clear ();
 			time = fixedTime = accumulator = 0;
-			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
+			Time.time = Time.deltaTime = 0f;
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = 0.02f;
 			Time.frameCount = 0;
@@ -263,7 +256,7 @@ namespace UnityEngine
 			if (y is CustomYieldInstruction) {
 				return !((CustomYieldInstruction)y).keepWaiting;
 			}
-			return !(y is WaitForEndOfFrame || y is WaitForFixedUpdate);
+			return !(y is WaitForEndOfFrame);
 		}
 
 		static void Resume (Predicate<Coroutine> ready)

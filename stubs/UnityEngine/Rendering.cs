@@ -1,5 +1,4 @@
 // Plain stand-in for the Unity engine (Unity is the host and is not rebuilt): animation, particles, renderers and camera keep the state set on them.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,25 +8,14 @@ namespace UnityEngine
 		public float speed = 1f;
 		public string currentState;
 		public string lastTrigger;
-		public readonly HashSet<string> triggers = new HashSet<string> ();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool> ();
 		readonly Dictionary<string, float> floats = new Dictionary<string, float> ();
-		readonly Dictionary<string, int> ints = new Dictionary<string, int> ();
 		public void Play (string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { currentState = stateName; }
 
-		public void SetTrigger (string name)
-		{
-			triggers.Add (name);
-			lastTrigger = name;
-		}
-
-		public void ResetTrigger (string name) { triggers.Remove (name); }
+		public void SetTrigger (string name) { lastTrigger = name; }
 		public void SetBool (string name, bool value) { bools [name] = value; }
-		public bool GetBool (string name) { bool v; return bools.TryGetValue (name, out v) && v; }
 		public void SetFloat (string name, float value) { floats [name] = value; }
 		public float GetFloat (string name) { float v; floats.TryGetValue (name, out v); return v; }
-		public void SetInteger (string name, int value) { ints [name] = value; }
-		public int GetInteger (string name) { int v; ints.TryGetValue (name, out v); return v; }
 	}
 
 	// Legacy animation component.
@@ -44,7 +32,6 @@ namespace UnityEngine
 		}
 
 		public void Stop () { isPlaying = false; }
-		public bool IsPlaying (string name) { return isPlaying && current == name; }
 	}
 
 	public class ParticleSystem : Component
@@ -115,7 +102,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh;
 	}
 
 	public class TrailRenderer : Renderer
@@ -163,12 +149,6 @@ namespace UnityEngine
 	{
 	}
 
-	public class MeshFilter : Component
-	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
-	}
-
 	public class TextMesh : Component
 	{
 		public string text = "";
@@ -180,15 +160,9 @@ namespace UnityEngine
 		public static Camera main
 		{
 			get {
-				foreach (GameObject go in PlayerLoop.objects) {
-					if (go.tag == "MainCamera" && go.activeInHierarchy) {
-						Camera cam = go.GetComponent<Camera> ();
-						if (cam != null && cam.enabled) {
-							return cam;
-						}
-					}
-				}
-				return null;
+				GameObject go = GameObject.FindGameObjectWithTag ("MainCamera");
+				Camera cam = go != null ? go.GetComponent<Camera> () : null;
+				return cam != null && cam.enabled ? cam : null;
 			}
 		}
 	}

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action> ();
-		public static bool isPlaying { get { return true; } }
 
 		// Host side: how the scene of that name is built when it is loaded.
 		public static void RegisterScene (string name, Action build) { scenes [name] = build; }
@@ -17,7 +16,7 @@ namespace UnityEngine
 			Action build;
 			if (!scenes.TryGetValue (name, out build)) {
 				Debug.LogError ("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
-				return new AsyncOperation (null) { progress = 1f, isDone = true };
+				return AsyncOperation.Finished ();
 			}
 			AsyncOperation op = new AsyncOperation (build);
 			PlayerLoop.loading.Add (op);
@@ -27,7 +26,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static AsyncOperation UnloadUnusedAssets () { return new AsyncOperation (null) { progress = 1f, isDone = true }; }
+		public static AsyncOperation UnloadUnusedAssets () { return AsyncOperation.Finished (); }
 	}
 
 	// Loads in two frames: progress reaches 0.9, then (once activation is allowed) the scene is built.
@@ -39,6 +38,8 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		internal AsyncOperation (Action build) { this.build = build; }
+		// One that has nothing to build and is already done.
+		internal static AsyncOperation Finished () { return new AsyncOperation (null) { progress = 1f, isDone = true }; }
 		public override bool keepWaiting { get { return !isDone; } }
 
 		internal void Step ()
@@ -57,16 +58,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool verbose;
-
-		public static void Log (object message)
-		{
-			if (verbose) {
-				Console.Out.WriteLine (message);
-			}
-		}
-
-		public static void LogWarning (object message) { Console.Error.WriteLine ("Warning: " + message); }
 		public static void LogError (object message) { Console.Error.WriteLine ("Error: " + message); }
 	}
 

@@ -68,7 +68,6 @@ namespace UnityEngine
 			return new Vector3 (v.x * c + v.z * s, v.y, -v.x * s + v.z * c);
 		}
 
-		public void Translate (Vector3 translation) { position += Rotate (translation); }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild (int index) { return children [index]; }
 
@@ -85,22 +84,11 @@ namespace UnityEngine
 			return t;
 		}
 
+		// The first component the walk of FindAllInChildren meets: this object's, then each child's in depth-first order.
 		internal T FindInChildren<T> (bool includeInactive)
 		{
-			if (!includeInactive && !gameObject.activeInHierarchy) {
-				return default (T);
-			}
-			T found = gameObject.GetComponent<T> ();
-			if (found != null) {
-				return found;
-			}
-			foreach (Transform child in children) {
-				found = child.FindInChildren<T> (includeInactive);
-				if (found != null) {
-					return found;
-				}
-			}
-			return default (T);
+			T[] all = FindAllInChildren<T> (includeInactive);
+			return all.Length > 0 ? all [0] : default (T);
 		}
 
 		internal T[] FindAllInChildren<T> (bool includeInactive)
