@@ -12,30 +12,17 @@ public class Accelerometer : MonoBehaviour
 	public float sensitivity = 5f;
 	public float lastSensitivity = 5f;
 
-	// The device's reading (given by the input each frame), the reading taken as level, and the
-	// steering tilt read from them (0 while switched off).
+	// The device's reading (given by the input each frame) and the reading taken as level.
 	public Vector3 acceleration = Vector3.zero;
 	public Vector3 calibration = Vector3.zero;
-	public float tilt = 0f;
 
 	void Awake ()
 	{
 		Instance = this;
 	}
 
-	void Update ()
-	{
-		tilt = (acceleration.x - calibration.x) * sensitivity;
-	}
-
-	void OnDisable ()
-	{
-		tilt = 0f;
-	}
-
 	public void Calibrate ()
 	{
 		calibration = acceleration;
-		tilt = 0f;
 	}
 }

@@ -108,7 +108,6 @@ public class AmbientManager : MonoBehaviour
 
 	public void StopTide ()
 	{
-		stopTide = true;
 		isTideActive = false;
 		tideTime = 0f;
 		tidePos = 0f;

@@ -94,16 +94,8 @@ public class CoinPath : MonoBehaviour
 		// A coin a living player reaches is picked up.
 		GameManager gm = GameManager.SharedInstance ();
 		List<PlayerController> players = gm.currentMinigameManager.players;
-		for (int i = 0; i < coins.Count; i++) {
-			if (!coins [i].activeSelf)
-				continue;
-			for (int j = 0; j < players.Count; j++) {
-				if (players [j].isAlive && Vector3.Distance (coins [i].transform.position, players [j].mTransform.position + Vector3.up) <= pickupDistance) {
-					coins [i].SetActive (false);
-					gm.AddCoins (1);
-					break;
-				}
-			}
+		for (int i = 0; i < players.Count; i++) {
+			gm.levelManager.PickUpCoins (coins, players [i], pickupDistance);
 		}
 	}
 }

@@ -32,8 +32,6 @@ public class CollectableManager : MonoBehaviour
 	public List<object> activeMissionList = new List<object> ();
 	// Progress of each active mission, in the order of activeMissionList.
 	public List<float> missionProgress = new List<float> ();
-	// The missions done so far, each time one is done.
-	public List<string> completedMissions = new List<string> ();
 
 	public void AddValue (statType type, float value)
 	{
@@ -90,9 +88,6 @@ public class CollectableManager : MonoBehaviour
 			return;
 		}
 		missionProgress [index] = progress;
-		if (progress >= target) {
-			completedMissions.Add ((string)activeMissionList [index]);
-		}
 	}
 
 	static statType MissionStat (object mission)

@@ -101,7 +101,7 @@ public class LevelManager : MonoBehaviour
 		}
 
 		if (gm.currentGameState == GameManager.gameState.PLAYING) {
-			PickUpCoins (gm);
+			PickUpTrackCoins (gm);
 		}
 
 		// Enough score since the last change asks for a switch track (not in the tutorial, which
@@ -177,7 +177,8 @@ public class LevelManager : MonoBehaviour
 		GameManager gm = GameManager.SharedInstance ();
 		gm.currentMinigameSpawning = gm.currentMinigameType;
 
-		// Tracks still laid out (and not kept) go back first.
+		// Tracks still laid out (and not kept) go back first. Most callers have taken the level down
+		// already; a world change in the tutorial (SetWorld, SetGame) has not.
 		for (int i = 0; i < trackList.Count; i++) {
 			if (!savedTrackList.Contains (trackList [i])) {
 				ReturnTrack (trackList [i]);
@@ -247,24 +248,41 @@ public class LevelManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Picks up the coins of the list, still laid out, that the player touches while alive: those
+	/// within distance of the middle of its body. Each one adds a coin to the game.
+	/// </summary>
+	public void PickUpCoins (List<GameObject> coins, PlayerController player, float distance)
+	{
+		if (!player.isAlive)
+			return;
+		Vector3 body = player.mTransform.position + Vector3.up;
+		for (int i = 0; i < coins.Count; i++) {
+			if (coins [i].activeSelf && Vector3.Distance (coins [i].transform.position, body) <= distance) {
+				coins [i].SetActive (false);
+				GameManager.SharedInstance ().AddCoins (1);
+			}
+		}
+	}
+
+	// The coins laid on the track, or null when it has none.
+	public List<GameObject> CoinsOn (Track track)
+	{
+		List<GameObject> coins;
+		trackCoins.TryGetValue (track, out coins);
+		return coins;
+	}
+
 	// The coins of the tracks the players are on and next that a living player touches.
-	void PickUpCoins (GameManager gm)
+	void PickUpTrackCoins (GameManager gm)
 	{
 		List<PlayerController> players = gm.currentMinigameManager.players;
 		for (int i = 0; i < trackList.Count && i < 2; i++) {
-			List<GameObject> coins;
-			if (!trackCoins.TryGetValue (trackList [i], out coins))
+			List<GameObject> coins = CoinsOn (trackList [i]);
+			if (coins == null)
 				continue;
-			for (int j = 0; j < coins.Count; j++) {
-				if (!coins [j].activeSelf)
-					continue;
-				for (int k = 0; k < players.Count; k++) {
-					if (players [k].isAlive && Vector3.Distance (coins [j].transform.position, players [k].mTransform.position + Vector3.up) <= coinPickupDistance) {
-						coins [j].SetActive (false);
-						gm.AddCoins (1);
-						break;
-					}
-				}
+			for (int j = 0; j < players.Count; j++) {
+				PickUpCoins (coins, players [j], coinPickupDistance);
 			}
 		}
 	}
@@ -341,10 +359,9 @@ public class LevelManager : MonoBehaviour
 	{
 		GameManager gm = GameManager.SharedInstance ();
 		PoolManager items = gm.poolManagerItems;
-		Vector3 lanes = track.minigame == GameManager.minigameType.MINIGAME04 ? gm.MG4LanesX : gm.MG1LanesX;
-		int lane = Random.Range (0, 3);
-		float x = lane == 0 ? lanes.x : (lane == 1 ? lanes.y : lanes.z);
-		float y = ManagerFor (track.minigame).minigameReferenceHeight + coinHeight;
+		MinigameManager minigame = ManagerFor (track.minigame);
+		float x = minigame.LaneX ((PlayerController.lane)Random.Range (0, 3));
+		float y = minigame.minigameReferenceHeight + coinHeight;
 
 		List<GameObject> laid = new List<GameObject> ();
 		for (int i = 0; i < items.coins.Count && laid.Count < coinsPerTrack; i++) {

@@ -115,20 +115,16 @@ public class Magnet : MonoBehaviour
 	// The coins laid on the tracks within MagnetPower fly to the player and are picked up there.
 	void Attract (GameManager gm)
 	{
+		LevelManager level = gm.levelManager;
 		Vector3 target = carryingPlayer.mTransform.position + Vector3.up;
-		List<Track> tracks = gm.levelManager.trackList;
-		for (int i = 0; i < tracks.Count; i++) {
-			Transform track = tracks [i].transform;
-			for (int j = 0; j < track.childCount; j++) {
-				Transform coin = track.GetChild (j);
-				if (!coin.gameObject.activeSelf || !coin.CompareTag ("Coin"))
-					continue;
-				float distance = Vector3.Distance (coin.position, target);
-				if (distance <= pickupDistance) {
-					coin.gameObject.SetActive (false);
-					gm.AddCoins (1);
-				}
-				else if (distance <= magnetPower) {
+		for (int i = 0; i < level.trackList.Count; i++) {
+			List<GameObject> coins = level.CoinsOn (level.trackList [i]);
+			if (coins == null)
+				continue;
+			level.PickUpCoins (coins, carryingPlayer, pickupDistance);
+			for (int j = 0; j < coins.Count; j++) {
+				Transform coin = coins [j].transform;
+				if (coins [j].activeSelf && Vector3.Distance (coin.position, target) <= magnetPower) {
 					coin.position = Vector3.MoveTowards (coin.position, target, attractSpeed * Time.deltaTime);
 				}
 			}

@@ -113,7 +113,8 @@ public class MinigameManager : MonoBehaviour
 		return GameManager.SharedInstance ().MG1LanesX;
 	}
 
-	protected float LaneX (PlayerController.lane lane)
+	// The local x of a lane of this discipline (NONE: the middle one's).
+	public float LaneX (PlayerController.lane lane)
 	{
 		Vector3 lanesX = LanesX ();
 		switch (lane) {

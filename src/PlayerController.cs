@@ -204,36 +204,17 @@ public class PlayerController : MonoBehaviour
 		yield return new WaitForSeconds (delay);
 
 		IsChangingLane = true;
-		float fromX = mTransform.localPosition.x;
-		float toX = LaneX (toLane);
-		float t = 0f;
-		while (t < 1f) {
-			t = time > 0f ? Mathf.Min (1f, t + Time.deltaTime / time) : 1f;
-			mTransform.localPosition = new Vector3 (Mathf.Lerp (fromX, toX, t), mTransform.localPosition.y, mTransform.localPosition.z);
-			if (t < 1f) {
-				yield return null;
-			}
-		}
+		yield return SimpleMoveXAxis (mTransform.localPosition.x, LaneX (toLane), time);
 		currentLane = toLane;
 		IsChangingLane = false;
 	}
 
-	// The local x of a lane in the current discipline: swimming has wider lanes. NONE keeps the
-	// player's x.
+	// The local x of a lane in the current discipline. NONE keeps the player's x.
 	float LaneX (lane l)
 	{
-		GameManager gm = GameManager.SharedInstance ();
-		Vector3 lanesX = gm.currentMinigameType == GameManager.minigameType.MINIGAME04 ? gm.MG4LanesX : gm.MG1LanesX;
-		switch (l) {
-			case lane.LEFT:
-				return lanesX.x;
-			case lane.MIDDLE:
-				return lanesX.y;
-			case lane.RIGHT:
-				return lanesX.z;
-			default:
-				return mTransform.localPosition.x;
-		}
+		if (l == lane.NONE)
+			return mTransform.localPosition.x;
+		return GameManager.SharedInstance ().currentMinigameManager.LaneX (l);
 	}
 
 	/// <summary>

@@ -44,19 +44,23 @@ public class SmoothCamera : MonoBehaviour
 	[HideInInspector]
 	public mode currentMode = mode.MINIGAME01;
 
-	Vector3 offset;
+	// The offset from the players of the current mode.
+	Vector3 Offset {
+		get {
+			return modeOffsets [(int)currentMode];
+		}
+	}
 
 	void Awake ()
 	{
 		mTransform = transform;
-		offset = modeOffsets [(int)currentMode];
 	}
 
 	void LateUpdate ()
 	{
 		if (stop)
 			return;
-		mTransform.position = Vector3.Lerp (mTransform.position, PlayersCenter () + offset, Mathf.Clamp01 (followSpeed * Time.deltaTime));
+		mTransform.position = Vector3.Lerp (mTransform.position, PlayersCenter () + Offset, Mathf.Clamp01 (followSpeed * Time.deltaTime));
 		if (lookAt) {
 			// Yaw and pitch that point the camera's forward at the target.
 			Vector3 dir = lookAtTarget.position - mTransform.position;
@@ -83,7 +87,6 @@ public class SmoothCamera : MonoBehaviour
 	public void SetMode (mode newMode)
 	{
 		currentMode = newMode;
-		offset = modeOffsets [(int)newMode];
 		mTransform.localEulerAngles = modeAngles [(int)newMode];
 	}
 
@@ -91,7 +94,7 @@ public class SmoothCamera : MonoBehaviour
 	// behind them at once instead of gliding over from the old ones.
 	public void EnableInput ()
 	{
-		mTransform.position = PlayersCenter () + offset;
+		mTransform.position = PlayersCenter () + Offset;
 	}
 
 	// After a switch the animator swings the camera back from the switch pose, played from its

@@ -73,6 +73,8 @@ public class UIManager : MonoBehaviour
 	Vector3 coinsLabelPosition;
 	int lastMinigameSequenceIndex;
 	float multiplierTimeLeft;
+	// The diamonds the dead panel asks for a revive (ShowDead).
+	int deadPrice;
 
 	void Awake ()
 	{
@@ -269,6 +271,7 @@ public class UIManager : MonoBehaviour
 	public static void ShowDead (int diamonds, int price)
 	{
 		instance.deadDiamondsLabel.text = diamonds.ToString ();
+		instance.deadPrice = price;
 		instance.deadPriceLabel.text = price.ToString ();
 		instance.dead.SetActive (true);
 	}
@@ -277,9 +280,8 @@ public class UIManager : MonoBehaviour
 	public void ReviveWithDiamonds ()
 	{
 		GameManager gm = GameManager.SharedInstance ();
-		int price = (int)Mathf.Pow (2, gm.diamondRevivesAllowed - gm.currentDiamondRevivesLeft);
-		if (gm.currentDiamondRevivesLeft > 0 && gm.TotalDiamonds >= price) {
-			gm.TotalDiamonds -= price;
+		if (gm.currentDiamondRevivesLeft > 0 && gm.TotalDiamonds >= deadPrice) {
+			gm.TotalDiamonds -= deadPrice;
 			gm.currentDiamondRevivesLeft--;
 			gm.ReviveGame ();
 		}
