@@ -157,6 +157,8 @@ namespace UnityEngine
 			Time.frameCount = 0;
 			Physics.ignored.Clear ();
 			Random.Reset ();
+			Input.touches = new Touch[0];
+			Input.acceleration = Vector3.zero;
 		}
 
 		internal static void DestroyLater (Object obj, double when) { laterDestroys.Add ((obj, when)); }
