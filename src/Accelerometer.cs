@@ -12,8 +12,7 @@ public class Accelerometer : MonoBehaviour
 	public float sensitivity = 5f;
 	public float lastSensitivity = 5f;
 
-	// The device's reading (given by the input each frame) and the reading taken as level.
-	public Vector3 acceleration = Vector3.zero;
+	// The device's reading taken as level.
 	public Vector3 calibration = Vector3.zero;
 
 	void Awake ()
@@ -23,6 +22,13 @@ public class Accelerometer : MonoBehaviour
 
 	public void Calibrate ()
 	{
-		calibration = acceleration;
+		calibration = Input.acceleration;
+	}
+
+	// The sideways speed the tilt steers at: the device's tilt against the calibration, times
+	// sensitivity; 0 while switched off (ToggleAccelerometer).
+	public float Tilt ()
+	{
+		return enabled ? (Input.acceleration.x - calibration.x) * sensitivity : 0f;
 	}
 }

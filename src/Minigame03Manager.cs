@@ -57,8 +57,9 @@ public class Minigame03Manager : MinigameManager
 		landingPending = true;
 	}
 
-	void Update ()
+	protected override void Update ()
 	{
+		base.Update ();
 		// Once the jump is over and the diver is back on the ground, it lands: on the landing lane,
 		// lanes free again, the trail put away.
 		if (!landingPending || GameManager.SharedInstance ().isTrampolineBoostActive)
@@ -75,6 +76,17 @@ public class Minigame03Manager : MinigameManager
 		jumpedOnATrollTrampoline = false;
 		trail.enabled = false;
 		trail.Clear ();
+	}
+
+	// In the air of a trampoline jump a gesture is the shape the diver strikes; on the ground a
+	// swipe to a side changes lanes.
+	protected override void Move (Swipe.direction gesture)
+	{
+		if (isGestureActive) {
+			ShapeToPerform = gesture.ToString ();
+		} else if (isChangeLaneActive && gesture != Swipe.direction.UP) {
+			base.Move (gesture);
+		}
 	}
 
 	public override void ResetGame (bool resetPositions)

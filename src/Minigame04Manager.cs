@@ -14,8 +14,9 @@ public class Minigame04Manager : MinigameManager
 
 	float introTime = 0f;
 
-	void Update ()
+	protected override void Update ()
 	{
+		base.Update ();
 		// The run into the water: once the swim has moved for introDuration, the diver swims and the
 		// camera leaves its intro view.
 		if (!isIntroPlaying || !move)
@@ -29,6 +30,16 @@ public class Minigame04Manager : MinigameManager
 			isIntroPlaying = false;
 			MG04AnimController.Run (true);
 			gm.SmoothCamera.SetMode (SmoothCamera.mode.MINIGAME04);
+		}
+	}
+
+	// Lanes and jumps as in every discipline with lanes, and a swipe down dives.
+	protected override void Move (Swipe.direction gesture)
+	{
+		if (gesture == Swipe.direction.DOWN) {
+			Crouch ();
+		} else {
+			base.Move (gesture);
 		}
 	}
 

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 
 // One discipline: its players, the root they stand on, its boost vehicle and the powerups it
 // offers. While the game plays, the root moves the players ahead along its forward at the game
-// speed, through the level the LevelManager lays. Only the current discipline's manager is active.
+// speed, through the level the LevelManager lays, and the player's gestures move them. Only the
+// current discipline's manager is active.
 public class MinigameManager : MonoBehaviour
 {
 	public List<PlayerController> players = new List<PlayerController> ();
@@ -23,6 +24,12 @@ public class MinigameManager : MonoBehaviour
 	public float minigameReferenceHeight = 0f;
 	// How far above the ground the players come back on a revive (they drop onto it).
 	public float reviveHeight = 0f;
+	// The moves of the players: a lane change takes laneChangeTime, a jump starts up at jumpSpeed,
+	// and a crouch (or dive) keeps crouchHeight of the body's height for crouchTime.
+	public float laneChangeTime = 0.2f;
+	public float jumpSpeed = 15f;
+	public float crouchHeight = 0.4f;
+	public float crouchTime = 0.8f;
 	public List<Powerup.powerupType> availablePowerups = new List<Powerup.powerupType> ();
 
 	void Awake ()
@@ -43,6 +50,80 @@ public class MinigameManager : MonoBehaviour
 		if (move) {
 			mTransform.position += mTransform.forward * gm.CurGameSpeed * Time.deltaTime;
 		}
+	}
+
+	// The player's finger: a gesture moves the players while they are in control.
+	protected virtual void Update ()
+	{
+		Swipe.direction gesture = Swipe.Read ();
+		if (gesture != Swipe.direction.NONE && InControl ()) {
+			Move (gesture);
+		}
+	}
+
+	// The game plays, not paused, and nothing blocks the controls.
+	protected bool InControl ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		return gm.currentGameState == GameManager.gameState.PLAYING && !gm.isPaused && !gm.controlBlocked;
+	}
+
+	// Where the discipline keeps lanes: a swipe to a side changes lanes and a swipe up jumps.
+	protected virtual void Move (Swipe.direction gesture)
+	{
+		if (gesture == Swipe.direction.UP) {
+			Jump ();
+		} else if (gesture != Swipe.direction.DOWN) {
+			ChangeLane (gesture == Swipe.direction.LEFT ? -1 : 1);
+		}
+	}
+
+	// Each player not changing lanes yet moves one lane to the side (step -1: left), if there is one.
+	protected void ChangeLane (int step)
+	{
+		for (int i = 0; i < players.Count; i++) {
+			int lane = (int)players [i].currentLane + step;
+			if (!players [i].IsChangingLane && lane >= 0 && lane <= 2) {
+				players [i].StartCoroutine (players [i].SwapLaneInAir (0f, laneChangeTime, (PlayerController.lane)lane));
+			}
+		}
+	}
+
+	// Each player on the ground jumps, under the discipline's gravity, and does not crouch until it
+	// lands.
+	protected void Jump ()
+	{
+		for (int i = 0; i < players.Count; i++) {
+			PlayerController player = players [i];
+			if (player.canJump && !player.isJumping && GameManager.SharedInstance ().IsGravityActive) {
+				player.isJumping = true;
+				player.canCrouch = false;
+				player.moveDirection.y = jumpSpeed;
+			}
+		}
+	}
+
+	// Each player on the ground crouches (or dives): its body is lower for crouchTime, so what
+	// is above passes over it, and it does not jump meanwhile.
+	protected void Crouch ()
+	{
+		for (int i = 0; i < players.Count; i++) {
+			if (players [i].canCrouch && !players [i].isCrouching) {
+				StartCoroutine (CrouchFor (players [i]));
+			}
+		}
+	}
+
+	IEnumerator CrouchFor (PlayerController player)
+	{
+		player.isCrouching = true;
+		player.canJump = false;
+		player.mTransform.localScale = new Vector3 (1f, crouchHeight, 1f);
+		player.audioPlayer.CrouchDive ();
+		yield return new WaitForSeconds (crouchTime);
+		player.isCrouching = false;
+		player.canJump = true;
+		player.mTransform.localScale = Vector3.one;
 	}
 
 	/// <summary>

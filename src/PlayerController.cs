@@ -36,9 +36,12 @@ public class PlayerController : MonoBehaviour
 		NONE
 	}
 
+	// Named and numbered as the side gestures (Swipe.direction).
 	public enum turn
 	{
-		NONE
+		NONE,
+		LEFT,
+		RIGHT
 	}
 
 	public Transform mTransform;
@@ -117,6 +120,7 @@ public class PlayerController : MonoBehaviour
 			mTransform.position = new Vector3 (mTransform.position.x, ground, mTransform.position.z);
 			moveDirection.y = 0f;
 			isJumping = false;
+			canCrouch = true;
 		}
 	}
 
