@@ -87,7 +87,6 @@ public static partial class Scene
 		}
 		for (int i = 1; i <= 2; i++) {
 			Track track = BuildTrack (pool.tracks, pool, "MG01_Traffic_" + i, mg, Track.trackSpecial.NONE, Track.trackDifficulty.MEDIUM, Track.trackContent.OBSTACLES);
-			AddObstacle (track, "Sign", Obstacle.obstacleType.CROUCH_OBSTACLE, Obstacle.obstacleName.SIGN, new Vector3 (LaneX (lanes, i % 3), 0f, 18f), false, false);
 			AddObstacle (track, "Car", Obstacle.obstacleType.VEHICLE, Obstacle.obstacleName.CAR, new Vector3 (LaneX (lanes, (i + 1) % 3), 0f, 50f), true, false);
 		}
 		for (int i = 1; i <= 2; i++) {
@@ -114,6 +113,7 @@ public static partial class Scene
 		}
 		for (int i = 1; i <= 2; i++) {
 			Track track = BuildTrack (pool.tracks, pool, "MG02_Bus_" + i, mg, Track.trackSpecial.NONE, Track.trackDifficulty.MEDIUM, Track.trackContent.OBSTACLES);
+			AddObstacle (track, "Sign", Obstacle.obstacleType.CROUCH_OBSTACLE, Obstacle.obstacleName.SIGN, new Vector3 (LaneX (lanes, i % 3), 0f, 18f), false, false);
 			AddObstacle (track, "Bus", Obstacle.obstacleType.VEHICLE, Obstacle.obstacleName.BUS, new Vector3 (LaneX (lanes, i % 3), 0f, 50f), true, false);
 		}
 		for (int i = 1; i <= 2; i++) {
@@ -196,8 +196,8 @@ public static partial class Scene
 		GameManager.minigameType[] disciplines = new GameManager.minigameType[] { GameManager.minigameType.MINIGAME01, GameManager.minigameType.MINIGAME02, GameManager.minigameType.MINIGAME04 };
 		Obstacle.obstacleType[] firstLesson = new Obstacle.obstacleType[] { Obstacle.obstacleType.REGULAR_OBSTACLE, Obstacle.obstacleType.REGULAR_OBSTACLE, Obstacle.obstacleType.MINE };
 		Obstacle.obstacleName[] firstName = new Obstacle.obstacleName[] { Obstacle.obstacleName.BARRIER, Obstacle.obstacleName.BIN, Obstacle.obstacleName.MINE };
-		Obstacle.obstacleType[] secondLesson = new Obstacle.obstacleType[] { Obstacle.obstacleType.CROUCH_OBSTACLE, Obstacle.obstacleType.DODGE_OBSTACLE, Obstacle.obstacleType.JELLYFISH };
-		Obstacle.obstacleName[] secondName = new Obstacle.obstacleName[] { Obstacle.obstacleName.SIGN, Obstacle.obstacleName.SCOOTER, Obstacle.obstacleName.JELLYFISH };
+		Obstacle.obstacleType[] secondLesson = new Obstacle.obstacleType[] { Obstacle.obstacleType.DODGE_OBSTACLE, Obstacle.obstacleType.CROUCH_OBSTACLE, Obstacle.obstacleType.JELLYFISH };
+		Obstacle.obstacleName[] secondName = new Obstacle.obstacleName[] { Obstacle.obstacleName.BENCH, Obstacle.obstacleName.SIGN, Obstacle.obstacleName.JELLYFISH };
 		for (int i = 0; i < disciplines.Length; i++) {
 			float floor = trackFloor [(int)disciplines [i]];
 			BuildTrack (pool.tutorialTracks, pool, "Tutorial_" + disciplines [i] + "_1", disciplines [i], Track.trackSpecial.NONE, Track.trackDifficulty.EASY, Track.trackContent.PLAIN);
@@ -244,8 +244,10 @@ public static partial class Scene
 		obstacleObject.transform.SetParent (track.transform, false);
 		obstacleObject.transform.localPosition = localPosition;
 		BoxCollider box = obstacleObject.AddComponent<BoxCollider> ();
-		box.center = new Vector3 (0f, 1f, 0f);
-		box.size = new Vector3 (1.5f, 2f, 1f);
+		// A crouch obstacle hangs above the ground, over a crouching body.
+		bool hung = type == Obstacle.obstacleType.CROUCH_OBSTACLE;
+		box.center = new Vector3 (0f, hung ? 2f : 1f, 0f);
+		box.size = new Vector3 (1.5f, hung ? 1f : 2f, 1f);
 		obstacleObject.AddComponent<MeshRenderer> ();
 		Obstacle obstacle = obstacleObject.AddComponent<Obstacle> ();
 		obstacle.type = type;
