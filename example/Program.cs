@@ -6,6 +6,7 @@ using UnityEngine;
 public static class Program
 {
 	static GameManager gm;
+	static int jumps;
 
 	public static void Main ()
 	{
@@ -31,13 +32,16 @@ public static class Program
 		gm.StartGame ();
 		Console.WriteLine ("Run started: state " + gm.currentGameState + ", record label " + UIManager.instance.maxScoreLabel.text);
 		for (int second = 1; second <= 3; second++) {
-			PlayerLoop.Run (1f);
+			Steer (1f);
 			Console.WriteLine ("After " + second + " s: score " + Mathf.RoundToInt (gm.singleScore) + ", coins " + gm.singleCoins + ", speed " + gm.CurGameSpeed.ToString ("F2"));
 		}
 		PrintScreen ();
 
-		// The run goes on until an obstacle on the level kills the runners.
-		float played = 0f;
+		// The player jumps the obstacles for a while, then stops, and the run goes on until an obstacle
+		// on the level kills the runners.
+		Steer (9f);
+		Console.WriteLine ("Jumped " + jumps + " obstacles in 12 s: score " + Mathf.RoundToInt (gm.singleScore) + ", coins " + gm.singleCoins);
+		float played = 9f;
 		while (gm.currentMinigameManager.players [0].isAlive && played < 120f) {
 			PlayerLoop.Run (0.5f);
 			played += 0.5f;
@@ -48,6 +52,37 @@ public static class Program
 		PlayerLoop.Run (gm.timeToRevive + 2f);
 		Console.WriteLine ("End screen: score " + UIManager.instance.endScoreLabel.text + ", coins " + UIManager.instance.endCoinsLabel.text + ", record " + UIManager.instance.endMaxScoreLabel.text);
 		PrintScreen ();
+	}
+
+	// Plays on for "seconds" as the player would: a swipe up (a touch put down, moved up and lifted,
+	// a frame each) when an obstacle comes 6 to 10 units ahead of the runners on the ground.
+	static void Steer (float seconds)
+	{
+		float end = Time.time + seconds;
+		while (Time.time < end - 0.001f) {
+			PlayerController runner = gm.currentMinigameManager.players [0];
+			bool near = false;
+			foreach (Track track in gm.levelManager.trackList) {
+				foreach (Obstacle obstacle in track.GetComponentsInChildren<Obstacle> ()) {
+					float ahead = obstacle.transform.position.z - runner.mTransform.position.z;
+					near |= ahead > 6f && ahead < 10f;
+				}
+			}
+			if (near && !runner.isJumping) {
+				jumps++;
+				Touch (TouchPhase.Began, 300f);
+				Touch (TouchPhase.Moved, 400f);
+				Touch (TouchPhase.Ended, 400f);
+				Input.touches = new Touch[0];
+			}
+			PlayerLoop.Frame ();
+		}
+	}
+
+	static void Touch (TouchPhase phase, float y)
+	{
+		Input.touches = new Touch[] { new Touch { phase = phase, position = new Vector2 (200f, y) } };
+		PlayerLoop.Frame ();
 	}
 
 	static List<string> ActiveManagers ()
