@@ -1859,6 +1859,7 @@ public class GameManager : MonoBehaviour
 			}
 			currentMinigameSpawning = currentMinigameType;
 		} else if (tutorialManager) {
+			levelManager.ResetLevel (true);
 			tutorialManager.ResetTutorial ();
 			tutorialManager.StartTutorial ();
 			curGameSpeed = tutorialManager.tutorialGameSpeed;

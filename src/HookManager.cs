@@ -40,14 +40,17 @@ public class HookManager : MonoBehaviour
 		machine.SetActive (true);
 	}
 
-	// Leaving the machine gives its prize, goes back to the screen it was opened from and unloads
-	// the machine's scene.
-	public void Hide ()
+	// The machine's play button: a fresh run on the in-game screen (its StartGame hides the machine).
+	public void Play ()
 	{
-		GameManager gm = GameManager.SharedInstance ();
-		machine.SetActive (false);
-		gm.currentGameState = GameManager.gameState.MENU;
+		GameManager.SharedInstance ().StopWarmUp ();
+		UIManager.instance.Restart ();
+	}
 
+	// The machine's close button: back to the screen it was opened from, with no run.
+	public void Close ()
+	{
+		GameManager.SharedInstance ().currentGameState = GameManager.gameState.MENU;
 		switch (returnTo) {
 			case lastUI.MAIN:
 				UIManager.instance.ShowMain ();
@@ -61,6 +64,14 @@ public class HookManager : MonoBehaviour
 				UIManager.ShowEndLevelStatic ();
 				break;
 		}
+		Hide ();
+	}
+
+	// Leaving the machine gives its prize and unloads the machine's scene.
+	public void Hide ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		machine.SetActive (false);
 
 		// -1 means the app rater has already been shown: prizes are no longer counted.
 		if (gm.hookPrizeCount >= 0) {

@@ -177,15 +177,6 @@ public class LevelManager : MonoBehaviour
 		GameManager gm = GameManager.SharedInstance ();
 		gm.currentMinigameSpawning = gm.currentMinigameType;
 
-		// Tracks still laid out (and not kept) go back first. Most callers have taken the level down
-		// already; a world change in the tutorial (SetWorld, SetGame) has not.
-		for (int i = 0; i < trackList.Count; i++) {
-			if (!savedTrackList.Contains (trackList [i])) {
-				ReturnTrack (trackList [i]);
-			}
-		}
-		trackList.Clear ();
-
 		List<Track> saved = new List<Track> (savedTrackList);
 		savedTrackList.Clear ();
 		if (!keepSavedTracks) {
@@ -309,7 +300,8 @@ public class LevelManager : MonoBehaviour
 		if (!track && gm.isTutorialActive && gm.currentMinigameSpawning != gm.minigameSequence [0]) {
 			track = TakeTutorialTrack (gm.currentMinigameSpawning);
 		}
-		if (!track) {
+		// The tutorial lays only its own tracks and its switch tracks.
+		if (!track && !gm.isTutorialActive) {
 			track = TakeRegularTrack ();
 		}
 		if (track) {
@@ -481,7 +473,7 @@ public class LevelManager : MonoBehaviour
 		bool start = trackList.Count == 0;
 
 		Track.trackSpecial special = Track.trackSpecial.NONE;
-		if (!start && !gm.isTutorialActive) {
+		if (!start) {
 			if (!isCannonTrackPlaced && Random.value < cannonTrackProc) {
 				special = Track.trackSpecial.CANNON;
 			}

@@ -124,7 +124,8 @@ public class Obstacle : MonoBehaviour
 			}
 			else if (playerMin.z >= max.z) {
 				passedPlayers.Add (player);
-				if (Mathf.Max (min.x - playerMax.x, playerMin.x - max.x) <= closeCallDistance && playerMin.y < max.y) {
+				float sideGap = Mathf.Max (min.x - playerMax.x, playerMin.x - max.x);
+				if (sideGap >= 0f && sideGap <= closeCallDistance && playerMin.y < max.y) {
 					gm.StartCoroutine (gm.CloseCallCount (player, this));
 				}
 			}

@@ -27,7 +27,7 @@ public class SmoothCamera : MonoBehaviour
 	public Transform lookAtTarget;
 	// A stopped camera stays where it is (menus, world changes); otherwise it follows the players.
 	public bool stop = true;
-	// Turns the camera towards lookAtTarget while it follows.
+	// Turns the camera towards lookAtTarget while it follows with the animator off (a death, a bomb).
 	public bool lookAt = false;
 	// Offset from the players and camera angles of each mode, in the order of the mode enum.
 	public Vector3[] modeOffsets = new Vector3[] {
@@ -61,7 +61,7 @@ public class SmoothCamera : MonoBehaviour
 		if (stop)
 			return;
 		mTransform.position = Vector3.Lerp (mTransform.position, PlayersCenter () + Offset, Mathf.Clamp01 (followSpeed * Time.deltaTime));
-		if (lookAt) {
+		if (lookAt && !camAnimator.enabled) {
 			// Yaw and pitch that point the camera's forward at the target.
 			Vector3 dir = lookAtTarget.position - mTransform.position;
 			float yaw = (float)System.Math.Atan2 (dir.x, dir.z) * 180f / Mathf.PI;

@@ -188,6 +188,33 @@ public class DeathTests : GameTest
 	}
 
 	[Fact]
+	public void PlayingFromThePrizeMachineStartsAFreshRun ()
+	{
+		Play ();
+		Die ();
+		PlayerLoop.Run (10.2f);
+		gm.LoadHook (HookManager.lastUI.END_LEVEL);
+		PlayerLoop.Run (0.2f);
+		gm.hookManager.Play ();
+		PlayerLoop.Run (2f);
+		Assert.Equal (GameManager.gameState.PLAYING, gm.currentGameState);
+		Assert.True (ui.inGame.activeSelf && !ui.endLevel.activeSelf && !gm.hookManager.machine.activeSelf);
+		Assert.True (Player.isAlive && gm.singleScore < 20f);
+	}
+
+	[Fact]
+	public void ARevivedRunIsFollowedAndCountsOnlyPassesBesideAsCloseCalls ()
+	{
+		Play ();
+		Die ();
+		float x = gm.deathObstacle.mTransform.position.x;
+		gm.ReviveGame ();
+		PlayerLoop.Run (1.2f);
+		Assert.Equal (gm.SmoothCamera.modeAngles [0], gm.SmoothCamera.mTransform.localEulerAngles);
+		Assert.Equal (gm.currentMinigameManager.players.Count (p => System.Math.Abs (p.mTransform.position.x - x) == 2f), gm.CloseCalls);
+	}
+
+	[Fact]
 	public void ReviveGamePutsTheRunnersBackOnTheirLanes ()
 	{
 		Play ();

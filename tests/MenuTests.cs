@@ -122,6 +122,19 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void TheTutorialLaysOnlyItsOwnAndSwitchTracks ()
+	{
+		gm.ToggleTutorial (true);
+		Play ();
+		gm.ForcedInvincibility = true;
+		for (int i = 0; i < 3000 && gm.isTutorialActive; i++) {
+			Assert.All (gm.levelManager.trackList, t => Assert.Matches ("^(Tutorial|Switch)_", t.name));
+			PlayerLoop.Frame ();
+		}
+		Assert.False (gm.isTutorialActive);
+	}
+
+	[Fact]
 	public void TutorialSwitchedOffReturnsToItsDisciplineAndTogglesAreIdempotent ()
 	{
 		gm.ToggleTutorial (true);
@@ -241,8 +254,10 @@ public class MenuTests : GameTest
 		Assert.True (gm.hookManager.machine.activeSelf);
 		Assert.False (gm.hookManager.diamondsLabel.gameObject.activeSelf || ui.mainMenu.activeSelf);
 		Assert.NotNull (GameObject.FindGameObjectWithTag ("HookScene"));
-		gm.StartGame ();
+		gm.hookManager.Close ();
 		Assert.True (ui.mainMenu.activeSelf);
+		Assert.Equal (GameManager.gameState.MENU, gm.currentGameState);
+		Assert.Equal (0f, Stat (CollectableManager.statType.GAMES_STARTED));
 		Assert.False (gm.hookManager.machine.activeSelf);
 		Assert.Null (GameObject.FindGameObjectWithTag ("HookScene"));
 	}
@@ -253,7 +268,7 @@ public class MenuTests : GameTest
 		for (int visit = 1; visit <= 6; visit++) {
 			gm.LoadHook (HookManager.lastUI.SHOP);
 			PlayerLoop.Run (0.2f);
-			gm.StartGame ();
+			gm.hookManager.Close ();
 			Assert.Equal (visit == 4, ui.appRater.activeSelf);
 			Assert.Equal (visit >= 4, gm.AppRaterShowed ());
 			ui.appRater.SetActive (false);
