@@ -12,6 +12,8 @@ public static partial class Scene
 		gm.currentGameState = GameManager.gameState.MENU;
 		gm.gameSpeedIncrementLimit = new float[] { 30f, 45f };
 		gm.gameSpeedIncrementFactor = new float[] { 0.5f, 0.3f, 0.1f };
+		gm.curMagnetSpawnProc = 0.1f;
+		gm.curBoostSpawnProc = gm.curTempShieldSpawnProc = gm.curCoinsx2PowerupSpawnProc = 0.05f;
 		BuildCamera (gm);
 		BuildInterface (gm);
 		BuildServices (gm);

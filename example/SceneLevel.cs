@@ -37,6 +37,18 @@ public static partial class Scene
 		items.coinInstances = 120;
 		items.coinMaterial = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coin" };
 		items.coinx2Material = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coinx2" };
+		// Two powerups of each kind, kept inactive under the items pool.
+		foreach (Powerup.powerupType type in System.Enum.GetValues (typeof (Powerup.powerupType))) {
+			for (int i = 0; type != Powerup.powerupType.NONE && i < 2; i++) {
+				GameObject powerupObject = new GameObject ("Powerup_" + type);
+				powerupObject.transform.SetParent (itemsObject.transform, false);
+				powerupObject.AddComponent<MeshRenderer> ();
+				Powerup powerup = powerupObject.AddComponent<Powerup> ();
+				powerup.type = type;
+				powerupObject.SetActive (false);
+				items.powerups.Add (powerup);
+			}
+		}
 		gm.poolManagerItems = items;
 	}
 
@@ -140,11 +152,11 @@ public static partial class Scene
 			track.wallHolder = NewTrackPart (track, "WallHolder", new Vector3 (0f, 0f, track.length - 5f));
 			track.leftEnd = NewTrackPart (track, "LeftEnd", new Vector3 (lanes.x, 0f, track.length));
 			track.rightEnd = NewTrackPart (track, "RightEnd", new Vector3 (lanes.z, 0f, track.length));
-			// The trampoline before the wall, on a side lane: the diver comes down on the other side.
-			PlayerController.lane side = i % 2 == 0 ? PlayerController.lane.LEFT : PlayerController.lane.RIGHT;
-			Trampoline trampoline = NewTrackPart (track, "Trampoline", new Vector3 (side == PlayerController.lane.LEFT ? lanes.x : lanes.z, 0f, track.length - 15f)).gameObject.AddComponent<Trampoline> ();
-			trampoline.lane = side;
+			// The trampoline before the wall: from a side lane the diver comes down on the other side.
+			Trampoline trampoline = NewTrackPart (track, "Trampoline", new Vector3 (LaneX (lanes, i % 3), 0f, track.length - 15f)).gameObject.AddComponent<Trampoline> ();
+			trampoline.lane = (PlayerController.lane)(i % 3);
 			trampoline.trampolineForce = 12f;
+			trampoline.isGolden = i == 4;
 		}
 	}
 

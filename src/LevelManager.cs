@@ -7,7 +7,7 @@ using System.Collections.Generic;
 // end from z 0, the ones the players have left behind go back to the pool and new ones are laid
 // ahead. trackList[0] is the track the players are on. The LevelManager also places the switch
 // track when the score asks for a change of discipline and starts the change when the players
-// reach its trigger, lays the tutorial's tracks in the tutorial, and lays the coins.
+// reach its trigger, lays the tutorial's tracks in the tutorial, and lays the coins and powerups.
 public class LevelManager : MonoBehaviour
 {
 	// A track to lay next, by name and kind (SetTrack). testing keeps laying it.
@@ -84,6 +84,7 @@ public class LevelManager : MonoBehaviour
 	Track passedSwitch;
 	bool coinsx2 = false;
 	Dictionary<Track, List<GameObject>> trackCoins = new Dictionary<Track, List<GameObject>> ();
+	Dictionary<Track, Powerup> trackPowerups = new Dictionary<Track, Powerup> ();
 
 	void Update ()
 	{
@@ -247,13 +248,18 @@ public class LevelManager : MonoBehaviour
 	{
 		if (!player.isAlive)
 			return;
-		Vector3 body = player.mTransform.position + Vector3.up;
 		for (int i = 0; i < coins.Count; i++) {
-			if (coins [i].activeSelf && Vector3.Distance (coins [i].transform.position, body) <= distance) {
+			if (Touches (player, coins [i], distance)) {
 				coins [i].SetActive (false);
 				GameManager.SharedInstance ().AddCoins (1);
 			}
 		}
+	}
+
+	// The item is laid out and within distance of the middle of the player's body.
+	bool Touches (PlayerController player, GameObject item, float distance)
+	{
+		return item.activeSelf && Vector3.Distance (item.transform.position, player.mTransform.position + Vector3.up) <= distance;
 	}
 
 	// The coins laid on the track, or null when it has none.
@@ -264,16 +270,23 @@ public class LevelManager : MonoBehaviour
 		return coins;
 	}
 
-	// The coins of the tracks the players are on and next that a living player touches.
+	// The coins and the powerup of the tracks the players are on and next that a living player
+	// touches. A powerup picked up turns on.
 	void PickUpTrackCoins (GameManager gm)
 	{
 		List<PlayerController> players = gm.currentMinigameManager.players;
 		for (int i = 0; i < trackList.Count && i < 2; i++) {
 			List<GameObject> coins = CoinsOn (trackList [i]);
-			if (coins == null)
-				continue;
+			Powerup powerup;
+			trackPowerups.TryGetValue (trackList [i], out powerup);
 			for (int j = 0; j < players.Count; j++) {
-				PickUpCoins (coins, players [j], coinPickupDistance);
+				if (coins != null) {
+					PickUpCoins (coins, players [j], coinPickupDistance);
+				}
+				if (powerup && players [j].isAlive && Touches (players [j], powerup.gameObject, coinPickupDistance)) {
+					powerup.gameObject.SetActive (false);
+					powerup.Activate ();
+				}
 			}
 		}
 	}
@@ -317,6 +330,9 @@ public class LevelManager : MonoBehaviour
 		trackList.Add (track);
 		if (!trackCoins.ContainsKey (track) && track.content != Track.trackContent.PLAIN) {
 			LayCoins (track);
+			if (track.special == Track.trackSpecial.NONE) {
+				LayPowerup (track);
+			}
 		}
 	}
 
@@ -331,6 +347,12 @@ public class LevelManager : MonoBehaviour
 				coins [i].transform.parent = itemsPool;
 			}
 			trackCoins.Remove (track);
+		}
+		Powerup powerup;
+		if (trackPowerups.TryGetValue (track, out powerup)) {
+			powerup.gameObject.SetActive (false);
+			powerup.transform.parent = GameManager.SharedInstance ().poolManagerItems.mTransform;
+			trackPowerups.Remove (track);
 		}
 		for (int i = 0; i < track.movingObstacles.Count; i++) {
 			track.movingObstacles [i].DisableMovement (true);
@@ -367,6 +389,22 @@ public class LevelManager : MonoBehaviour
 			laid.Add (coin);
 		}
 		trackCoins [track] = laid;
+	}
+
+	// A regular track with coins asks GameManager for a powerup once: one of that kind free in the
+	// items pool lies half-way along a lane (none for NONE).
+	void LayPowerup (Track track)
+	{
+		PoolManager items = GameManager.SharedInstance ().poolManagerItems;
+		Powerup.powerupType type = GameManager.SharedInstance ().GetRandomPowerupType ();
+		Powerup powerup = items.powerups.Find (p => p.type == type && p.transform.parent == items.mTransform);
+		if (!powerup)
+			return;
+		MinigameManager minigame = ManagerFor (track.minigame);
+		powerup.transform.parent = track.transform;
+		powerup.transform.localPosition = new Vector3 (minigame.LaneX ((PlayerController.lane)Random.Range (0, 3)), minigame.minigameReferenceHeight + coinHeight, track.length / 2f);
+		powerup.gameObject.SetActive (true);
+		trackPowerups [track] = powerup;
 	}
 
 	Material CoinMaterial ()

@@ -22,6 +22,8 @@ public class PoolManager : MonoBehaviour
 	public Material coinx2Material;
 	[HideInInspector]
 	public List<GameObject> coins = new List<GameObject> ();
+	// The items pool's powerups, inactive until laid.
+	public List<Powerup> powerups = new List<Powerup> ();
 
 	void Awake ()
 	{

@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 // A powerup to pick up on the level. Each minigame manager offers some kinds
-// (availablePowerups), and GameManager.GetRandomPowerupType chooses the kind to spawn.
+// (availablePowerups), GameManager.GetRandomPowerupType chooses the kind to spawn and the
+// LevelManager lays one of that kind from the items pool.
 public class Powerup : MonoBehaviour
 {
 	public enum powerupType
@@ -14,5 +15,27 @@ public class Powerup : MonoBehaviour
 		BOOSTMG4,
 		SHIELD,
 		COINSX2
+	}
+
+	public powerupType type = powerupType.NONE;
+
+	// Picked up: turns on what GameManager has for its kind (a boost is the discipline's).
+	public void Activate ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		switch (type) {
+			case powerupType.MAGNET:
+				gm.IsMagnetActive = true;
+				break;
+			case powerupType.SHIELD:
+				gm.IsTemporaryShieldActive = true;
+				break;
+			case powerupType.COINSX2:
+				gm.IsCoinsx2PowerupActive = true;
+				break;
+			default:
+				gm.IsBoostActive = true;
+				break;
+		}
 	}
 }

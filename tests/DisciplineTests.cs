@@ -259,4 +259,43 @@ public class DisciplineTests : GameTest
 		gm.OnTrampolineExit ();
 		Assert.Equal (1f, Time.timeScale);
 	}
+
+	[Fact]
+	public void PowerupsLieOnTheTracksAndTurnOnWhenPickedUp ()
+	{
+		foreach (string level in new string[] { "MagnetLevel", "BoostLevel", "ShieldLevel", "Coinsx2Level" })
+			PlayerPrefs.SetInt (level, 3);
+		gm = Scene.Build ();
+		UnityEngine.Random.seed = 1;
+		PlayerLoop.Frame ();
+		PlayUnhurt ();
+		gm.partialScoreLimitToChangeMinigame = 1e6f;
+		Assert.Equal (gm.magnetSpawnProc, gm.curMagnetSpawnProc);
+		PoolManager items = gm.poolManagerItems;
+		Powerup laid = null;
+		RunWhile (() => !(laid = items.powerups.Find (p => p.gameObject.activeSelf)));
+		Assert.Contains (laid.transform.parent.GetComponent<Track> (), gm.levelManager.trackList);
+		RunWhile (() => laid.gameObject.activeSelf);
+		Assert.True (laid.type == PU.MAGNET ? gm.IsMagnetActive : laid.type == PU.SHIELD ? gm.IsTemporaryShieldActive : laid.type == PU.COINSX2 ? gm.IsCoinsx2PowerupActive : gm.IsBoostActive);
+		RunWhile (() => laid.transform.parent != items.mTransform);
+		Assert.False (laid.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheDiverJumpsOnTheTrampolinesItReaches ()
+	{
+		PlayUnhurt ();
+		gm.minigameSequence.Add (MG.MINIGAME03);
+		gm.ChangeMinigame (MG.MINIGAME03, true, true);
+		PlayerController diver = gm.minigame03Manager.players [0];
+		RunWhile (() => !gm.LastTrampoline);
+		Trampoline trampoline = gm.LastTrampoline;
+		Assert.Equal (PlayerController.lane.MIDDLE, trampoline.lane);
+		Assert.Equal (trampoline.IsGolden ? 2f : 1f, Time.timeScale);
+		PlayerLoop.Run (0.1f);
+		Assert.True (diver.isJumping && diver.mTransform.position.y > 1f);
+		RunWhile (() => diver.isJumping);
+		Assert.True (diver.mTransform.position.z >= trampoline.transform.parent.GetComponent<Track> ().wallHolder.position.z);
+		Assert.Equal (1f, Time.timeScale);
+	}
 }
