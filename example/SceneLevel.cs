@@ -1,6 +1,6 @@
-// The level: the LevelManager, the TutorialManager, Barcelona's pool (tagged "PoolManager": skybox,
+// The level: the LevelManager, the TutorialManager, the four worlds' pools (tagged "PoolManager": skybox,
 // sea, the tracks of every discipline, the switch tracks of each pair of disciplines and the
-// tutorial tracks) and the items pool that keeps the coins.
+// tutorial tracks) and the items pool that keeps the coins and their colours.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -30,13 +30,20 @@ public static partial class Scene
 		tutorialManager.speedReduceRate = 10f;
 		gm.tutorialManager = tutorialManager;
 
-		BuildPool (gm, AmbientManager.world.Barcelona);
+		// The four worlds' pools: only the current world's is active, so GameManager finds it by its tag.
+		ShopManager.instance.worldPools = new PoolManager[4];
+		for (int i = 0; i < 4; i++) {
+			ShopManager.instance.worldPools [i] = BuildPool (gm, (AmbientManager.world)i);
+			ShopManager.instance.worldPools [i].gameObject.SetActive (i == (int)AmbientManager.Instance.currentWorld);
+		}
 
 		GameObject itemsObject = new GameObject ("PoolManagerItems");
 		PoolManager items = itemsObject.AddComponent<PoolManager> ();
 		items.coinInstances = 120;
 		items.coinMaterial = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coin" };
 		items.coinx2Material = new Material (Shader.Find ("Curved/Diffuse")) { name = "Coinx2" };
+		gm.coinMats = new List<Material> { items.coinMaterial, new Material (Shader.Find ("Curved/Diffuse")) { name = "CoinBlue" }, new Material (Shader.Find ("Curved/Diffuse")) { name = "CoinRed" } };
+		levelManager.coinValues = new int[] { 1, 2, 5 };
 		gm.poolManagerItems = items;
 	}
 
@@ -54,6 +61,7 @@ public static partial class Scene
 
 		GameObject seaObject = new GameObject ("Sea");
 		seaObject.transform.SetParent (poolObject.transform, false);
+		seaObject.SetActive (world == AmbientManager.world.Barcelona);
 		pool.sea = seaObject.AddComponent<Animator> ();
 		SeaParticleManager seaParticles = seaObject.AddComponent<SeaParticleManager> ();
 		GameObject wavesMovingObject = new GameObject ("SeaWavesMoving");

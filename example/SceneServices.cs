@@ -1,5 +1,6 @@
 // The services part of the scene: sound, settings and saves, stats and missions, shop, ads, leaderboards and the in-app store.
 using UnityEngine;
+using System.Collections.Generic;
 
 public static partial class Scene
 {
@@ -68,6 +69,9 @@ public static partial class Scene
 		}
 		shopManager.reviveCount = 0;
 		shopManager.bombCount = 0;
+		// Powerup levels, upgrades, full shield, revive, bomb and worlds, in the order of ShopManager.item.
+		shopManager.itemPrices = new int[] { 500, 500, 500, 500, 1000, 2000, 2000, 2000, 2000, 3000, 3, 3, 5000, 5000, 5000 };
+		shopManager.diamondItems = new List<ShopManager.item> { ShopManager.item.REVIVE, ShopManager.item.BOMB };
 
 		GameObject adObject = new GameObject ("AdManager");
 		AdManager adManager = adObject.AddComponent<AdManager> ();

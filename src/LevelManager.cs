@@ -74,6 +74,8 @@ public class LevelManager : MonoBehaviour
 	public float coinHeight = 1f;
 	// A living player this close to a coin (from the middle of its body) picks it up.
 	public float coinPickupDistance = 1.2f;
+	// What a yellow, a blue and a red coin are worth, in the order of GameManager.coinMats.
+	public int[] coinValues = new int[] { 1, 2, 5 };
 
 	float currentTTrackProbability = 0f;
 	// The leaderboard entries the run is played against.
@@ -84,6 +86,8 @@ public class LevelManager : MonoBehaviour
 	Track passedSwitch;
 	bool coinsx2 = false;
 	Dictionary<Track, List<GameObject>> trackCoins = new Dictionary<Track, List<GameObject>> ();
+	// The colour each coin was laid in (yellow for the others), as an index of coinValues.
+	Dictionary<GameObject, int> coinColours = new Dictionary<GameObject, int> ();
 
 	void Update ()
 	{
@@ -243,14 +247,14 @@ public class LevelManager : MonoBehaviour
 		coinsx2 = doubled;
 		foreach (List<GameObject> coins in trackCoins.Values) {
 			for (int i = 0; i < coins.Count; i++) {
-				coins [i].GetComponent<Renderer> ().sharedMaterial = CoinMaterial ();
+				coins [i].GetComponent<Renderer> ().sharedMaterial = CoinMaterial (coins [i]);
 			}
 		}
 	}
 
 	/// <summary>
 	/// Picks up the coins of the list, still laid out, that the player touches while alive: those
-	/// within distance of the middle of its body. Each one adds a coin to the game.
+	/// within distance of the middle of its body. Each one adds its colour's worth to the game.
 	/// </summary>
 	public void PickUpCoins (List<GameObject> coins, PlayerController player, float distance)
 	{
@@ -260,7 +264,9 @@ public class LevelManager : MonoBehaviour
 		for (int i = 0; i < coins.Count; i++) {
 			if (coins [i].activeSelf && Vector3.Distance (coins [i].transform.position, body) <= distance) {
 				coins [i].SetActive (false);
-				GameManager.SharedInstance ().AddCoins (1);
+				int colour;
+				coinColours.TryGetValue (coins [i], out colour);
+				GameManager.SharedInstance ().AddCoins (coinValues [colour]);
 			}
 		}
 	}
@@ -354,7 +360,7 @@ public class LevelManager : MonoBehaviour
 		track.gameObject.SetActive (false);
 	}
 
-	// A row of coins along one lane of the track.
+	// A row of coins along one lane of the track, each in the colour drawn from the game's chances.
 	void LayCoins (Track track)
 	{
 		GameManager gm = GameManager.SharedInstance ();
@@ -370,17 +376,19 @@ public class LevelManager : MonoBehaviour
 				continue;
 			coin.transform.parent = track.transform;
 			coin.transform.localPosition = new Vector3 (x, y, (laid.Count + 1) * track.length / (coinsPerTrack + 1));
-			coin.GetComponent<Renderer> ().sharedMaterial = CoinMaterial ();
+			float colour = Random.value;
+			coinColours [coin] = colour <= gm.yCoinProc ? 0 : (colour <= gm.yCoinProc + gm.bCoinProc ? 1 : 2);
+			coin.GetComponent<Renderer> ().sharedMaterial = CoinMaterial (coin);
 			coin.SetActive (true);
 			laid.Add (coin);
 		}
 		trackCoins [track] = laid;
 	}
 
-	Material CoinMaterial ()
+	Material CoinMaterial (GameObject coin)
 	{
-		PoolManager items = GameManager.SharedInstance ().poolManagerItems;
-		return coinsx2 ? items.coinx2Material : items.coinMaterial;
+		GameManager gm = GameManager.SharedInstance ();
+		return coinsx2 ? gm.poolManagerItems.coinx2Material : gm.coinMats [coinColours [coin]];
 	}
 
 	MinigameManager ManagerFor (GameManager.minigameType minigame)

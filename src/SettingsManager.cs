@@ -37,11 +37,13 @@ public class SettingsManager : MonoBehaviour
 		gm.HasNoAds = LoadBool ("HasNoAds", gm.HasNoAds);
 		gm.HasUnlockWorlds = LoadBool ("HasUnlockWorlds", gm.HasUnlockWorlds);
 		gm.HasFullShield = LoadBool ("HasFullShield", gm.HasFullShield);
+		gm.IsFullShieldActive = gm.HasFullShield;
 		gm.MagnetLevel = PlayerPrefs.GetInt ("MagnetLevel", gm.MagnetLevel);
 		gm.BoostLevel = PlayerPrefs.GetInt ("BoostLevel", gm.BoostLevel);
 		gm.ShieldLevel = PlayerPrefs.GetInt ("ShieldLevel", gm.ShieldLevel);
 		gm.Coinsx2Level = PlayerPrefs.GetInt ("Coinsx2Level", gm.Coinsx2Level);
 		gm.CoinColorLevel = PlayerPrefs.GetInt ("CoinColorLevel", gm.CoinColorLevel);
+		gm.SetCoinColorDistances ();
 		ShopManager shop = ShopManager.instance;
 		shop.magnetImproved = LoadBool ("MagnetImproved", shop.magnetImproved);
 		shop.boostImproved = LoadBool ("BoostImproved", shop.boostImproved);
@@ -117,7 +119,8 @@ public class SettingsManager : MonoBehaviour
 		SaveBool ("HasPractice", gm.HasPractice);
 		SaveBool ("HasNoAds", gm.HasNoAds);
 		SaveBool ("HasUnlockWorlds", gm.HasUnlockWorlds);
-		SaveBool ("HasFullShield", gm.HasFullShield);
+		// A full shield that took its hit is not kept.
+		SaveBool ("HasFullShield", gm.HasFullShield && gm.IsFullShieldActive);
 		PlayerPrefs.SetInt ("MagnetLevel", gm.MagnetLevel);
 		PlayerPrefs.SetInt ("BoostLevel", gm.BoostLevel);
 		PlayerPrefs.SetInt ("ShieldLevel", gm.ShieldLevel);

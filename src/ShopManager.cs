@@ -4,7 +4,31 @@ using System.Collections.Generic;
 
 public class ShopManager : MonoBehaviour
 {
+	// What the shop's buttons sell for the bank's coins or diamonds.
+	public enum item
+	{
+		MAGNET,
+		BOOST,
+		SHIELD,
+		COINSX2,
+		COINCOLOR,
+		MAGNET_IMPROVED,
+		BOOST_IMPROVED,
+		TEMP_SHIELD_IMPROVED,
+		COINSX2_IMPROVED,
+		FULL_SHIELD,
+		REVIVE,
+		BOMB,
+		LONDON,
+		TOKYO,
+		MOSCOW
+	}
+
 	public static ShopManager instance;
+
+	// Each item's price, in the order of item: in coins, or in diamonds for the diamond items.
+	public int[] itemPrices;
+	public List<item> diamondItems = new List<item> ();
 
 	// Powerup upgrades bought in the shop: an improved powerup keeps its raised spawn chance between games.
 	public bool magnetImproved = false;
@@ -19,6 +43,8 @@ public class ShopManager : MonoBehaviour
 	// The world ambients' buy buttons and the buttons that activate them for free once the worlds are unlocked.
 	public GameObject[] ambientBuyButtons;
 	public GameObject[] ambientFreeButtons;
+	// The worlds' pools, in the order of AmbientManager.world.
+	public PoolManager[] worldPools;
 
 	// What the store said each SKU costs.
 	public Dictionary<string, Price> prices = new Dictionary<string, Price> ();
@@ -45,6 +71,75 @@ public class ShopManager : MonoBehaviour
 	{
 		prices [sku] = new Price { sku = sku, value = value, currencyCode = currencyCode };
 		priceTexts [sku] = price;
+	}
+
+	// A shop button: pays the item's price from the bank, if there is enough, and gives the item.
+	public void Buy (item bought)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		int max = gm.maxPowerupLevel;
+		// What can't be bought again, in the order of item: a powerup at its last level, or an item owned.
+		bool[] owned = { gm.MagnetLevel >= max, gm.BoostLevel >= max, gm.ShieldLevel >= max, gm.Coinsx2Level >= max, gm.CoinColorLevel >= max,
+			magnetImproved, boostImproved, tempShieldImproved, coinsx2PowerupImproved, gm.IsFullShieldActive, false, false, gm.HasLondon, gm.HasTokyo, gm.HasMoscow };
+		int price = itemPrices [(int)bought];
+		bool diamonds = diamondItems.Contains (bought);
+		if (owned [(int)bought] || (diamonds ? gm.TotalDiamonds : gm.TotalCoins) < price)
+			return;
+		if (diamonds) {
+			gm.TotalDiamonds -= price;
+		} else {
+			gm.TotalCoins -= price;
+		}
+		switch (bought) {
+			case item.MAGNET:
+				gm.MagnetLevel++;
+				break;
+			case item.BOOST:
+				gm.BoostLevel++;
+				break;
+			case item.SHIELD:
+				gm.ShieldLevel++;
+				break;
+			case item.COINSX2:
+				gm.Coinsx2Level++;
+				break;
+			case item.COINCOLOR:
+				gm.CoinColorLevel++;
+				gm.SetCoinColorDistances ();
+				break;
+			case item.MAGNET_IMPROVED:
+				magnetImproved = true;
+				break;
+			case item.BOOST_IMPROVED:
+				boostImproved = true;
+				break;
+			case item.TEMP_SHIELD_IMPROVED:
+				tempShieldImproved = true;
+				break;
+			case item.COINSX2_IMPROVED:
+				coinsx2PowerupImproved = true;
+				break;
+			case item.FULL_SHIELD:
+				gm.HasFullShield = gm.IsFullShieldActive = true;
+				break;
+			case item.REVIVE:
+				reviveCount++;
+				break;
+			case item.BOMB:
+				bombCount++;
+				break;
+			case item.LONDON:
+				gm.HasLondon = true;
+				break;
+			case item.TOKYO:
+				gm.HasTokyo = true;
+				break;
+			case item.MOSCOW:
+				gm.HasMoscow = true;
+				break;
+		}
+		SettingsManager.SaveGameStats (false);
+		SettingsManager.SaveInventory (string.Format ("{0}, {1}", name, "Buy"), true);
 	}
 
 	public void RestoreSuperPower (string sku)
@@ -80,5 +175,24 @@ public class ShopManager : MonoBehaviour
 		foreach (GameObject button in ambientFreeButtons) {
 			button.SetActive (free);
 		}
+	}
+
+	// A world's button: changes to a world the player has (Barcelona always), from the shop.
+	public void ChooseWorld (AmbientManager.world world)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		AmbientManager ambient = AmbientManager.Instance;
+		if (!new bool[] { true, gm.HasLondon, gm.HasTokyo, gm.HasMoscow } [(int)world])
+			return;
+		// The world left behind is hidden; its sea with it (SetGame's ToggleSea).
+		ambient.currentSkybox.gameObject.SetActive (false);
+		worldPools [(int)ambient.currentWorld].gameObject.SetActive (false);
+		PoolManager pool = worldPools [(int)world];
+		pool.gameObject.SetActive (true);
+		pool.skybox.gameObject.SetActive (true);
+		ambient.currentWorld = world;
+		ambient.changeWorldAndPlay = false;
+		gm.isChangingWorld = true;
+		gm.StartCoroutine (gm.SetWorld (pool));
 	}
 }

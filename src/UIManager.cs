@@ -287,6 +287,29 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
+	// The single-use bar's revive item: one from the stock and one of the game's revives.
+	public void UseRevive ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		if (ShopManager.instance.reviveCount > 0 && gm.currentRevivesLeft > 0) {
+			ShopManager.instance.reviveCount--;
+			gm.currentRevivesLeft--;
+			SettingsManager.SaveInventory (string.Format ("{0}, {1}", name, "UseRevive"), true);
+			gm.ReviveGame ();
+		}
+	}
+
+	// The single-use bar's bomb item: one from the stock (ThrowBomb takes one of the game's bombs).
+	public void UseBomb ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		if (ShopManager.instance.bombCount > 0 && gm.currentBombsLeft > 0) {
+			ShopManager.instance.bombCount--;
+			SettingsManager.SaveInventory (string.Format ("{0}, {1}", name, "UseBomb"), true);
+			gm.ThrowBomb ();
+		}
+	}
+
 	// The medallion revives the player for free once its notice has shown.
 	public static void ShowMedallionused ()
 	{
@@ -425,4 +448,5 @@ public class UIManager : MonoBehaviour
 	{
 		instance.popupBuyingError.SetActive (true);
 	}
+
 }
