@@ -72,6 +72,16 @@ public static partial class Scene
 		// Powerup levels, upgrades, full shield, revive, bomb and worlds, in the order of ShopManager.item.
 		shopManager.itemPrices = new int[] { 500, 500, 500, 500, 1000, 2000, 2000, 2000, 2000, 3000, 3, 3, 5000, 5000, 5000 };
 		shopManager.diamondItems = new List<ShopManager.item> { ShopManager.item.REVIVE, ShopManager.item.BOMB };
+		shopManager.storeCoins = new int[] { 1000, 3000, 7000, 16000, 40000 };
+		shopManager.storeDiamonds = new int[] { 5, 15, 35, 80, 200 };
+		// The cash buttons' price labels, one for each SKU of the store.
+		string[] skus = {
+			"coins_tier1", "coins_tier2", "coins_tier3", "coins_tier4", "coins_tier5",
+			"diamonds_tier1", "diamonds_tier2", "diamonds_tier3", "diamonds_tier4", "diamonds_tier5",
+			"superpower_doublecoins", "superpower_revive", "superpower_removeads", "superpower_unlockpractice",
+			"superpower_doublecoins_discount", "superpower_revive_discount", "superpower_removeads_discount", "superpower_unlockpractice_discount"
+		};
+		shopManager.cashPriceLabels = System.Array.ConvertAll (skus, sku => InterfaceLabel (shopObject.transform, sku, Vector3.zero, ""));
 
 		GameObject adObject = new GameObject ("AdManager");
 		AdManager adManager = adObject.AddComponent<AdManager> ();

@@ -49,10 +49,20 @@ public class ShopManager : MonoBehaviour
 	// What the store said each SKU costs.
 	public Dictionary<string, Price> prices = new Dictionary<string, Price> ();
 	public Dictionary<string, string> priceTexts = new Dictionary<string, string> ();
+	// The cash buttons' price labels, each named after its SKU.
+	public TextMesh[] cashPriceLabels;
+	// What coins_tier1 to 5 and diamonds_tier1 to 5 give.
+	public int[] storeCoins;
+	public int[] storeDiamonds;
 
 	void Awake ()
 	{
 		instance = this;
+	}
+
+	void Start ()
+	{
+		InAppManager.Instance.RequestProductData ();
 	}
 
 	public int ReviveCount {
@@ -71,6 +81,26 @@ public class ShopManager : MonoBehaviour
 	{
 		prices [sku] = new Price { sku = sku, value = value, currencyCode = currencyCode };
 		priceTexts [sku] = price;
+		foreach (TextMesh label in cashPriceLabels) {
+			if (label.name == sku) {
+				label.text = priceTexts [sku];
+			}
+		}
+	}
+
+	// A cash button: buys its SKU at the store's price, with the buying popup shown while the store answers.
+	public void BuyWithCash (string sku)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		int tier = sku [sku.Length - 1] - '1';
+		UIManager.instance.popupBuying.SetActive (true);
+		if (sku.StartsWith ("coins_tier")) {
+			InAppManager.Instance.PurchaseConsumable (prices [sku], () => gm.AddCoinsStore (storeCoins [tier]));
+		} else if (sku.StartsWith ("diamonds_tier")) {
+			InAppManager.Instance.PurchaseConsumable (prices [sku], () => gm.AddDiamondsStore (storeDiamonds [tier]));
+		} else {
+			InAppManager.Instance.PurchaseNonConsumable (prices [sku], () => RestoreSuperPower (sku));
+		}
 	}
 
 	// A shop button: pays the item's price from the bank, if there is enough, and gives the item.

@@ -449,4 +449,23 @@ public class UIManager : MonoBehaviour
 		instance.popupBuyingError.SetActive (true);
 	}
 
+	// The buying-error popup's button.
+	public void HidePopupBuyingError ()
+	{
+		popupBuyingError.SetActive (false);
+	}
+
+	// The practice menu's run, bike and swim buttons, open once practice is bought. Leaving practice
+	// (ResetGame) goes back to the discipline the menu stood in.
+	public void Practice (GameManager.minigameType type)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		if (!gm.HasPractice)
+			return;
+		if (!gm.practiceMode) {
+			gm.minigameTypeBeforePractice = gm.currentMinigameType;
+		}
+		gm.practiceMode = true;
+		gm.ChangeMinigame (type, true, true);
+	}
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Item = ShopManager.item;
+using MG = GameManager.minigameType;
 using World = AmbientManager.world;
 
 public class ShopTests : GameTest
@@ -99,5 +100,46 @@ public class ShopTests : GameTest
 		PlayerLoop.Run (1.6f);
 		Assert.True (barcelonaSky.gameObject.activeSelf && barcelona.sea.gameObject.activeSelf);
 		Assert.False (london.skybox.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CashButtonsShowTheStorePriceAndBuyOnlyWhatIsPaid ()
+	{
+		foreach (string sku in new[] { "coins_tier2", "superpower_unlockpractice" })
+			IAP.AddToCatalogue (new IAPProduct { productId = sku, price = "1,99 €", priceValue = 1.99f, currencyCode = "EUR" });
+		PlayerLoop.Frame ();
+		Assert.Equal ("1,99 €", shop.cashPriceLabels.First (l => l.name == "coins_tier2").text);
+		shop.BuyWithCash ("coins_tier2");
+		Assert.True (ui.popupBuying.activeSelf);
+		PlayerLoop.Frame ();
+		Assert.True (ui.popupBuyingError.activeSelf && gm.TotalCoins == 0);
+		ui.HidePopupBuyingError ();
+		Assert.False (ui.popupBuyingError.activeSelf);
+		IAP.SetPaid (true);
+		shop.BuyWithCash ("coins_tier2");
+		shop.BuyWithCash ("superpower_unlockpractice");
+		int handled = 0;
+		InAppManager.Instance.PurchaseConsumable (new Price { sku = "coins_tier9" }, () => handled++);
+		PlayerLoop.Frame ();
+		Assert.Equal ((3000, true, 0), (gm.TotalCoins, gm.HasPractice, handled));
+		Assert.True (ui.popupBuyingError.activeSelf && !ui.popupBuying.activeSelf);
+	}
+
+	[Fact]
+	public void PracticeOpensOnlyWhenBoughtAndLeavesToTheMenusDiscipline ()
+	{
+		ui.Practice (MG.MINIGAME04);
+		Assert.False (gm.practiceMode);
+		gm.HasPractice = true;
+		gm.ChangeMinigame (MG.MINIGAME02, true, true);
+		ui.Practice (MG.MINIGAME04);
+		ui.Practice (MG.MINIGAME01);
+		Assert.True (gm.practiceMode);
+		Assert.Equal (MG.MINIGAME01, gm.currentMinigameType);
+		Play ();
+		PlayerLoop.Run (2f);
+		gm.ResetGame (false, gm.currentMinigameType);
+		Assert.False (gm.practiceMode);
+		Assert.Equal (MG.MINIGAME02, gm.currentMinigameType);
 	}
 }

@@ -39,6 +39,8 @@ public class StoreTests : GameTest
 	public void PaidPurchasesRunTheHandlerAndGiveTheSkusAdFreeDays ()
 	{
 		IAP.SetPaid (true);
+		foreach (string sku in new[] { "coins_tier2", "superpower_revive" })
+			IAP.AddToCatalogue (new IAPProduct { productId = sku });
 		UIManager.instance.popupBuying.SetActive (true);
 		InAppManager.Instance.PurchaseConsumable (CoinsPrice (), () => gm.AddCoinsStore (1000));
 		Assert.False (GoogleAnalytics.shouldGoBackground);

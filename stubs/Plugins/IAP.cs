@@ -1,6 +1,6 @@
 // Plain stand-in for the in-app purchase plug-in: the store answers on the next frame, like the real one answers later.
 // Its catalogue is empty, nothing is owned and every purchase is refused as unpaid, unless a test's own call says otherwise
-// (AddToCatalogue, MarkOwned, SetPaid); nothing else changes them.
+// (AddToCatalogue, MarkOwned, SetPaid); nothing else changes them. A SKU not in the catalogue is never sold.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,12 +40,12 @@ public static class IAP
 
 	static void Purchase (string sku, Action<bool, string> completionHandler)
 	{
-		bool didSucceed = paid;
+		bool didSucceed = paid && catalogue.Exists (p => p.productId == sku);
 		PlayerLoop.Post (() => {
 			if (didSucceed)
 				completionHandler (true, null);
 			else
-				completionHandler (false, "Purchase of " + sku + " not paid");
+				completionHandler (false, "Purchase of " + sku + (paid ? " refused: not in the catalogue" : " not paid"));
 		});
 	}
 
