@@ -287,6 +287,29 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
+	// The single-use bar's revive item: one from the stock and one of the game's revives.
+	public void UseRevive ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		if (ShopManager.instance.reviveCount > 0 && gm.currentRevivesLeft > 0) {
+			ShopManager.instance.reviveCount--;
+			gm.currentRevivesLeft--;
+			SettingsManager.SaveInventory (string.Format ("{0}, {1}", name, "UseRevive"), true);
+			gm.ReviveGame ();
+		}
+	}
+
+	// The single-use bar's bomb item: one from the stock (ThrowBomb takes one of the game's bombs).
+	public void UseBomb ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		if (ShopManager.instance.bombCount > 0 && gm.currentBombsLeft > 0) {
+			ShopManager.instance.bombCount--;
+			SettingsManager.SaveInventory (string.Format ("{0}, {1}", name, "UseBomb"), true);
+			gm.ThrowBomb ();
+		}
+	}
+
 	// The medallion revives the player for free once its notice has shown.
 	public static void ShowMedallionused ()
 	{
@@ -424,5 +447,25 @@ public class UIManager : MonoBehaviour
 	public static void ShowPopupBuyingError ()
 	{
 		instance.popupBuyingError.SetActive (true);
+	}
+
+	// The buying-error popup's button.
+	public void HidePopupBuyingError ()
+	{
+		popupBuyingError.SetActive (false);
+	}
+
+	// The practice menu's run, bike and swim buttons, open once practice is bought. Leaving practice
+	// (ResetGame) goes back to the discipline the menu stood in.
+	public void Practice (GameManager.minigameType type)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		if (!gm.HasPractice)
+			return;
+		if (!gm.practiceMode) {
+			gm.minigameTypeBeforePractice = gm.currentMinigameType;
+		}
+		gm.practiceMode = true;
+		gm.ChangeMinigame (type, true, true);
 	}
 }

@@ -290,12 +290,13 @@ public class DisciplineTests : GameTest
 		PlayerController diver = gm.minigame03Manager.players [0];
 		RunWhile (() => !gm.LastTrampoline);
 		Trampoline trampoline = gm.LastTrampoline;
+		float wall = trampoline.transform.parent.GetComponent<Track> ().wallHolder.position.z;
 		Assert.Equal (PlayerController.lane.MIDDLE, trampoline.lane);
 		Assert.Equal (trampoline.IsGolden ? 2f : 1f, Time.timeScale);
 		PlayerLoop.Run (0.1f);
 		Assert.True (diver.isJumping && diver.mTransform.position.y > 1f);
 		RunWhile (() => diver.isJumping);
-		Assert.True (diver.mTransform.position.z >= trampoline.transform.parent.GetComponent<Track> ().wallHolder.position.z);
+		Assert.True (diver.mTransform.position.z >= wall);
 		Assert.Equal (1f, Time.timeScale);
 	}
 }
