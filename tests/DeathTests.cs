@@ -305,12 +305,11 @@ public class DeathTests : GameTest
 			PlayerLoop.Frame ();
 			Thread.Sleep (10);
 			lock (StubServer.received)
-				request = StubServer.received.Skip (before).FirstOrDefault (r => r.path == "/death.php");
+				request = StubServer.received.Skip (before).FirstOrDefault (r => r.path == "/death.php" && r.fields ["score"] == gm.singleScore.ToString (System.Globalization.CultureInfo.InvariantCulture));
 		}
 		PlayerController hit = gm.currentMinigameManager.players.Find (p => p.currentHitSide != PlayerController.hitSide.NONE);
 		Assert.Equal ("1", request.fields ["minigame"]);
 		Assert.Equal (gm.deathObstacle.transform.parent.name, request.fields ["track"]);
 		Assert.Equal (hit.currentHitSide + "_" + gm.deathObstacle.obsName, request.fields ["reason"]);
-		Assert.Equal (gm.singleScore, float.Parse (request.fields ["score"], System.Globalization.CultureInfo.InvariantCulture));
 	}
 }
