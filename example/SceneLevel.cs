@@ -115,7 +115,8 @@ public static partial class Scene
 			AddObstacle (track, "VolleyNet", Obstacle.obstacleType.VOLLEY_NET, Obstacle.obstacleName.VOLLEY_NET, new Vector3 (LaneX (lanes, (i + 1) % 3), 0f, 32f), false, false);
 			AddObstacle (track, "Hammock", Obstacle.obstacleType.HAMMOCK, Obstacle.obstacleName.HAMMOCK, new Vector3 (LaneX (lanes, (i + 2) % 3), 0f, 48f), false, false);
 		}
-		BuildTrack (pool.tracks, pool, "MG01_Cannon", mg, Track.trackSpecial.CANNON, Track.trackDifficulty.EASY, Track.trackContent.COINS);
+		Track cannonTrack = BuildTrack (pool.tracks, pool, "MG01_Cannon", mg, Track.trackSpecial.CANNON, Track.trackDifficulty.EASY, Track.trackContent.COINS);
+		cannonTrack.cannon = NewTrackPart (cannonTrack, "Cannon", new Vector3 (0f, 0f, 20f));
 	}
 
 	static void BuildCyclingTracks (PoolManager pool, GameManager gm)

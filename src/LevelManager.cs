@@ -67,8 +67,9 @@ public class LevelManager : MonoBehaviour
 	// Harder tracks are laid from these scores on.
 	public float mediumTrackScore = 500f;
 	public float hardTrackScore = 1500f;
-	// The chance of the cannon track, laid once a game.
+	// The chance of the cannon track, laid once a game, and how long its launch flies.
 	public float cannonTrackProc = 0.05f;
+	public float cannonFlightTime = 1.5f;
 	// The row of coins laid on a COINS or OBSTACLES track, above the discipline's ground.
 	public int coinsPerTrack = 8;
 	public float coinHeight = 1f;
@@ -84,6 +85,8 @@ public class LevelManager : MonoBehaviour
 	int tutorialTrackIndex = 0;
 	// The switch track whose change has been made (or started).
 	Track passedSwitch;
+	// The cannon track whose cannon has been fired.
+	Track firedCannon;
 	bool coinsx2 = false;
 	Dictionary<Track, List<GameObject>> trackCoins = new Dictionary<Track, List<GameObject>> ();
 	Dictionary<Track, Powerup> trackPowerups = new Dictionary<Track, Powerup> ();
@@ -107,6 +110,15 @@ public class LevelManager : MonoBehaviour
 
 		if (gm.currentGameState == GameManager.gameState.PLAYING) {
 			PickUpTrackCoins (gm);
+			// Reaching the cannon of a cannon track fires it (a boost flies over it).
+			for (int i = 0; i < trackList.Count && i < 2; i++) {
+				if (trackList [i].special == Track.trackSpecial.CANNON && trackList [i] != firedCannon && trackList [i].cannon.position.z <= playerZ) {
+					firedCannon = trackList [i];
+					if (!gm.IsBoostActive && !gm.isBombBoostActive) {
+						StartCoroutine (FireCannon ());
+					}
+				}
+			}
 		}
 
 		// Enough score since the last change asks for a switch track (not in the tutorial, which
@@ -132,6 +144,22 @@ public class LevelManager : MonoBehaviour
 				}
 			}
 		}
+	}
+
+	// The cannon launches the players; after the flight the run goes on in the next world the player
+	// has (the same one when it has no other).
+	IEnumerator FireCannon ()
+	{
+		GameManager.SharedInstance ().FireCannon ();
+		yield return new WaitForSeconds (cannonFlightTime);
+		AmbientManager.world current = AmbientManager.Instance.currentWorld;
+		AmbientManager.world next = current;
+		for (int i = 3; i > 0; i--) {
+			if (ShopManager.instance.HasWorld ((AmbientManager.world)(((int)current + i) % 4))) {
+				next = (AmbientManager.world)(((int)current + i) % 4);
+			}
+		}
+		ShopManager.instance.ChangeWorld (next, true);
 	}
 
 	public void SetTrack (string trackName, Track.trackSpecial special, Track.trackDifficulty difficulty, Track.trackContent content)
@@ -167,6 +195,7 @@ public class LevelManager : MonoBehaviour
 			isSwitchTrackPlaced = false;
 			placingSwitch = false;
 			passedSwitch = null;
+			firedCannon = null;
 			tutorialTrackIndex = 0;
 			TTracksSpawned = 0;
 		}

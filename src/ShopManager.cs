@@ -207,13 +207,26 @@ public class ShopManager : MonoBehaviour
 		}
 	}
 
-	// A world's button: changes to a world the player has (Barcelona always), from the shop.
+	// A world's button: changes to a world the player has, from the shop.
 	public void ChooseWorld (AmbientManager.world world)
+	{
+		if (HasWorld (world)) {
+			ChangeWorld (world, false);
+		}
+	}
+
+	// Barcelona always; the others once bought.
+	public bool HasWorld (AmbientManager.world world)
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		return new bool[] { true, gm.HasLondon, gm.HasTokyo, gm.HasMoscow } [(int)world];
+	}
+
+	// Changes to the world through SetWorld; play goes on with the run there (changeWorldAndPlay).
+	public void ChangeWorld (AmbientManager.world world, bool play)
 	{
 		GameManager gm = GameManager.SharedInstance ();
 		AmbientManager ambient = AmbientManager.Instance;
-		if (!new bool[] { true, gm.HasLondon, gm.HasTokyo, gm.HasMoscow } [(int)world])
-			return;
 		// The world left behind is hidden; its sea with it (SetGame's ToggleSea).
 		ambient.currentSkybox.gameObject.SetActive (false);
 		worldPools [(int)ambient.currentWorld].gameObject.SetActive (false);
@@ -221,7 +234,7 @@ public class ShopManager : MonoBehaviour
 		pool.gameObject.SetActive (true);
 		pool.skybox.gameObject.SetActive (true);
 		ambient.currentWorld = world;
-		ambient.changeWorldAndPlay = false;
+		ambient.changeWorldAndPlay = play;
 		gm.isChangingWorld = true;
 		gm.StartCoroutine (gm.SetWorld (pool));
 	}

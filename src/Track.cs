@@ -48,6 +48,8 @@ public class Track : MonoBehaviour
 	public List<Tide> tideObjects = new List<Tide> ();
 	// A T track: set once the road after the junction has been turned the way the player went.
 	public bool hasRotated = false;
+	// A cannon track: the cannon that the players fire by reaching it.
+	public Transform cannon;
 	// A trampoline track (MINIGAME03): the wall at its end and the two landing spots.
 	public Transform wallHolder;
 	public Transform leftEnd;

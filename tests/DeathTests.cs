@@ -265,18 +265,6 @@ public class DeathTests : GameTest
 	}
 
 	[Fact]
-	public void FireCannonLaunchesTheRunners ()
-	{
-		Play ();
-		PlayerLoop.Run (1f);
-		gm.FireCannon ();
-		PlayerLoop.Run (1.5f);
-		Assert.Equal ("BOMB", State (PlayerController.character.PINK));
-		Assert.Equal (3f, Player.mTransform.localScale.x);
-		Assert.InRange (Player.mTransform.position.y, 70f, 75f);
-	}
-
-	[Fact]
 	public void ACloseCallCountsWhileThePlayerLives ()
 	{
 		Play ();

@@ -299,4 +299,28 @@ public class DisciplineTests : GameTest
 		Assert.True (diver.mTransform.position.z >= wall);
 		Assert.Equal (1f, Time.timeScale);
 	}
+
+	[Fact]
+	public void TheCannonLaunchesTheRunnersIntoTheNextWorld ()
+	{
+		PlayerPrefs.SetInt ("HasLondon", 1);
+		gm = Scene.Build ();
+		gm.levelManager.cannonTrackProc = 1f;
+		PlayerLoop.Frame ();
+		PlayUnhurt ();
+		gm.partialScoreLimitToChangeMinigame = 1e6f;
+		List<PlayerController> players = gm.minigame01Manager.players;
+		RunWhile (() => players [0].mTransform.localScale.x < 3f);
+		Assert.Equal ("BOMB", MG01AnimController.Instance.pinkAnimator.Animator.currentState);
+		PlayerLoop.Run (1.45f);
+		Assert.InRange (players [0].mTransform.position.y, 70f, 75f);
+		RunWhile (() => AmbientManager.Instance.currentWorld == AmbientManager.world.Barcelona);
+		Assert.Equal (AmbientManager.world.London, AmbientManager.Instance.currentWorld);
+		Assert.True (AmbientManager.Instance.changeWorldAndPlay);
+		PlayerLoop.Run (3f);
+		Assert.Same (ShopManager.instance.worldPools [1], gm.poolManager);
+		Assert.All (players, p => Assert.Equal (1f, p.mTransform.localScale.x));
+		Assert.True (gm.currentMinigameManager.move && UIManager.instance.inGame.activeSelf);
+		Assert.Equal (GameManager.gameState.PLAYING, gm.currentGameState);
+	}
 }
