@@ -26,6 +26,7 @@ public static partial class Scene
 		// Cycling: one rider; the hang glider rides above it.
 		Minigame02Manager mg02 = NewMinigame<Minigame02Manager> ("Minigame02Manager", 0f, 0f, 2f);
 		PlayerController rider = BuildPlayer (mg02.transform, PlayerController.character.PINK);
+		rider.Accelerometer = Accelerometer.Instance;
 		rider.mTransform.localPosition = new Vector3 (0f, mg02.minigameReferenceHeight, 0f);
 		mg02.players.Add (rider);
 		mg02.initialBoost = NewBoost (rider.mTransform, "BoostMG2", new Vector3 (0f, 1.65f, 0f));

@@ -9,7 +9,7 @@ public static partial class Scene
 	/// other while the player is invincible): its model with Animator and CharacterAnimator (and
 	/// glasses for Smart), shadow, shield and magnet (hidden, each blinking with its own
 	/// IntermittentEffect), passengers, sounds, particle effects, tide and blinking. The one
-	/// Accelerometer of the game is built with the first player.
+	/// Accelerometer of the game is built with the first player; only the rider steers by it.
 	/// </summary>
 	public static PlayerController BuildPlayer (Transform parent, PlayerController.character character)
 	{
@@ -25,7 +25,6 @@ public static partial class Scene
 		PlayerController player = playerObject.AddComponent<PlayerController> ();
 		player.mTransform = playerObject.transform;
 		player.currentCharacter = character;
-		player.Accelerometer = Accelerometer.Instance;
 		BoxCollider body = playerObject.AddComponent<BoxCollider> ();
 		body.center = new Vector3 (0f, 1f, 0f);
 		body.size = new Vector3 (1f, 2f, 1f);
