@@ -49,6 +49,11 @@ public class SettingsManager : MonoBehaviour
 		shop.boostImproved = LoadBool ("BoostImproved", shop.boostImproved);
 		shop.tempShieldImproved = LoadBool ("TempShieldImproved", shop.tempShieldImproved);
 		shop.coinsx2PowerupImproved = LoadBool ("Coinsx2PowerupImproved", shop.coinsx2PowerupImproved);
+		// An improved powerup keeps its raised spawn chance (ShopManager.Buy).
+		gm.curMagnetSpawnProc = shop.magnetImproved ? 1f : gm.curMagnetSpawnProc;
+		gm.curBoostSpawnProc = shop.boostImproved ? 1f : gm.curBoostSpawnProc;
+		gm.curTempShieldSpawnProc = shop.tempShieldImproved ? 1f : gm.curTempShieldSpawnProc;
+		gm.curCoinsx2PowerupSpawnProc = shop.coinsx2PowerupImproved ? 1f : gm.curCoinsx2PowerupSpawnProc;
 		shop.reviveCount = PlayerPrefs.GetInt ("ReviveCount", shop.reviveCount);
 		shop.bombCount = PlayerPrefs.GetInt ("BombCount", shop.bombCount);
 

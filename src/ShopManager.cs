@@ -137,17 +137,23 @@ public class ShopManager : MonoBehaviour
 				gm.CoinColorLevel++;
 				gm.SetCoinColorDistances ();
 				break;
+			// An improved powerup's spawn chance is raised to 1: sure to spawn after
+			// LevelManager.tracksWithoutPowerups tracks without one (GetRandomPowerupType).
 			case item.MAGNET_IMPROVED:
 				magnetImproved = true;
+				gm.curMagnetSpawnProc = 1f;
 				break;
 			case item.BOOST_IMPROVED:
 				boostImproved = true;
+				gm.curBoostSpawnProc = 1f;
 				break;
 			case item.TEMP_SHIELD_IMPROVED:
 				tempShieldImproved = true;
+				gm.curTempShieldSpawnProc = 1f;
 				break;
 			case item.COINSX2_IMPROVED:
 				coinsx2PowerupImproved = true;
+				gm.curCoinsx2PowerupSpawnProc = 1f;
 				break;
 			case item.FULL_SHIELD:
 				gm.HasFullShield = gm.IsFullShieldActive = true;

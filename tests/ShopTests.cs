@@ -21,12 +21,13 @@ public class ShopTests : GameTest
 	[Fact]
 	public void ShopButtonsSpendTheBankOnlyWhenItIsEnoughAndSave ()
 	{
-		gm.TotalCoins = 4500;
+		gm.TotalCoins = 6500;
 		gm.TotalDiamonds = 3;
-		foreach (Item item in new[] { Item.MAGNET, Item.COINCOLOR, Item.FULL_SHIELD, Item.REVIVE, Item.BOMB, Item.LONDON })
+		foreach (Item item in new[] { Item.MAGNET, Item.MAGNET_IMPROVED, Item.COINCOLOR, Item.FULL_SHIELD, Item.REVIVE, Item.BOMB, Item.LONDON })
 			shop.Buy (item);
 		Assert.Equal ((1, 1, true, 1, 0, false), (gm.MagnetLevel, gm.CoinColorLevel, gm.IsFullShieldActive, shop.ReviveCount, shop.BombCount, gm.HasLondon));
 		Assert.Equal ((0, 0), (gm.TotalCoins, gm.TotalDiamonds));
+		Assert.Equal (1f, gm.curMagnetSpawnProc);
 		Assert.Equal (new[] { 1, 1, 1, 0 }, new[] { "MagnetLevel", "HasFullShield", "ReviveCount", "TotalCoins" }.Select (k => PlayerPrefs.GetInt (k)));
 		gm.MagnetLevel = gm.maxPowerupLevel;
 		gm.TotalCoins = 500;
