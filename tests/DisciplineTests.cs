@@ -9,12 +9,6 @@ using ST = CollectableManager.statType;
 
 public class DisciplineTests : GameTest
 {
-	void RunWhile (Func<bool> go)
-	{
-		for (int i = 0; i < 3600 && go (); i++)
-			PlayerLoop.Frame ();
-	}
-
 	// No obstacle ends the run.
 	void PlayUnhurt ()
 	{

@@ -35,6 +35,13 @@ public abstract class GameTest : IDisposable
 		gm.StartGame ();
 	}
 
+	// Steps frames while go holds, for at most a minute.
+	protected void RunWhile (Func<bool> go)
+	{
+		for (int i = 0; i < 3600 && go (); i++)
+			PlayerLoop.Frame ();
+	}
+
 	protected float Stat (CollectableManager.statType stat)
 	{
 		return gm.collectableManager.stats [(int)stat];

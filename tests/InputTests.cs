@@ -17,12 +17,6 @@ public class InputTests : GameTest
 		Input.touches = new Touch[0];
 	}
 
-	void RunWhile (System.Func<bool> go)
-	{
-		for (int i = 0; i < 3600 && go (); i++)
-			PlayerLoop.Frame ();
-	}
-
 	[Fact]
 	public void GesturesAndTiltMoveThePlayers ()
 	{
