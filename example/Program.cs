@@ -52,6 +52,10 @@ public static class Program
 		PlayerLoop.Run (gm.timeToRevive + 2f);
 		Console.WriteLine ("End screen: score " + UIManager.instance.endScoreLabel.text + ", coins " + UIManager.instance.endCoinsLabel.text + ", record " + UIManager.instance.endMaxScoreLabel.text);
 		PrintScreen ();
+		UIManager.instance.BackToMenu ();
+		PlayerLoop.Run (1f);
+		Console.WriteLine ("Menu button: state " + gm.currentGameState);
+		PrintScreen ();
 	}
 
 	// Plays on for "seconds" as the player would: a swipe up (a touch put down, moved up and lifted,

@@ -210,6 +210,21 @@ public class UIManager : MonoBehaviour
 		ShowInGame ();
 	}
 
+	// The end screen's menu button: back to the menu with the current discipline.
+	public void BackToMenu ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		gm.ResetGame (false, gm.currentMinigameType);
+		ShowMain ();
+	}
+
+	// The resume button, after a pause: GameManager's countdown, then play.
+	public void Resume ()
+	{
+		GameManager gm = GameManager.SharedInstance ();
+		gm.StartCoroutine (gm.ResumeGame ());
+	}
+
 	public static void UpdateScore (float score)
 	{
 		instance.scoreLabel.text = Mathf.RoundToInt (score).ToString ();

@@ -64,7 +64,7 @@ public class InputTests : GameTest
 		gm.PauseGame ();
 		Swipe (0f, 100f);
 		Assert.False (runners [0].isJumping);
-		gm.StartCoroutine (gm.ResumeGame ());
+		UIManager.instance.Resume ();
 		RunWhile (() => runners [0].isAlive);
 		PlayerLoop.Run (5.5f);
 		gm.ThrowBomb ();

@@ -52,8 +52,9 @@ public class MenuTests : GameTest
 		Play ();
 		PlayerLoop.Run (2f);
 		gm.PauseGame ();
-		gm.ResetGame (false, gm.currentMinigameType);
+		ui.BackToMenu ();
 		PlayerLoop.Run (1f);
+		Assert.True (ui.mainMenu.activeSelf && !ui.inGame.activeSelf);
 		Assert.Equal (0f, gm.singleScore);
 		Assert.Equal ("IDLE", Runner.currentState);
 		Assert.Equal (-70f, AmbientManager.Instance.currentSkybox.localPosition.z);
@@ -191,7 +192,7 @@ public class MenuTests : GameTest
 		Assert.Equal (0f, gm.MaxScore);
 		var users = (List<KeyValuePair<string, float>>)FacebookManager.Instance.GenerateUsersForLeaderboard (board);
 		Assert.Contains (new KeyValuePair<string, float> ("Me", gm.singleScore), users);
-		gm.ResetGame (false, type);
+		ui.BackToMenu ();
 		Assert.False (gm.practiceMode);
 		Assert.Equal (MG.MINIGAME01, gm.currentMinigameType);
 	}

@@ -145,7 +145,7 @@ public class PlayTests : GameTest
 		Assert.Equal (0f, MG01AnimController.Instance.pinkAnimator.Animator.speed);
 		Assert.Equal (0f, gm.SmoothCamera.camAnimator.speed);
 		Assert.False (players [0].audioPlayer.runSwimSource.isPlaying);
-		gm.StartCoroutine (gm.ResumeGame ());
+		UIManager.instance.Resume ();
 		foreach (string count in new string[] { "3", "2", "1" }) {
 			Assert.Equal (count, UIManager.instance.countdownLabel.text);
 			Assert.True (UIManager.instance.countdown.activeSelf);

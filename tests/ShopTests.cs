@@ -139,7 +139,7 @@ public class ShopTests : GameTest
 		Assert.Equal (MG.MINIGAME01, gm.currentMinigameType);
 		Play ();
 		PlayerLoop.Run (2f);
-		gm.ResetGame (false, gm.currentMinigameType);
+		ui.BackToMenu ();
 		Assert.False (gm.practiceMode);
 		Assert.Equal (MG.MINIGAME02, gm.currentMinigameType);
 	}

@@ -16,7 +16,7 @@ public class StoreTests : GameTest
 		for (int i = 0; i < games; i++) {
 			Play ();
 			PlayerLoop.Frame ();
-			gm.ResetGame (false, gm.currentMinigameType);
+			UIManager.instance.BackToMenu ();
 			PlayerLoop.Frame ();
 		}
 	}
