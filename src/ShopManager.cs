@@ -93,6 +93,9 @@ public class ShopManager : MonoBehaviour
 	{
 		GameManager gm = GameManager.SharedInstance ();
 		int tier = sku [sku.Length - 1] - '1';
+		// The store gave no price for it: nothing to buy.
+		if (!prices.ContainsKey (sku))
+			return;
 		UIManager.instance.popupBuying.SetActive (true);
 		if (sku.StartsWith ("coins_tier")) {
 			InAppManager.Instance.PurchaseConsumable (prices [sku], () => gm.AddCoinsStore (storeCoins [tier]));

@@ -106,6 +106,8 @@ public class ShopTests : GameTest
 	[Fact]
 	public void CashButtonsShowTheStorePriceAndBuyOnlyWhatIsPaid ()
 	{
+		shop.BuyWithCash ("coins_tier2");
+		Assert.False (ui.popupBuying.activeSelf);
 		foreach (string sku in new[] { "coins_tier2", "superpower_unlockpractice" })
 			IAP.AddToCatalogue (new IAPProduct { productId = sku, price = "1,99 €", priceValue = 1.99f, currencyCode = "EUR" });
 		PlayerLoop.Frame ();
