@@ -25,6 +25,12 @@ public class Powerup : MonoBehaviour
 		GameManager gm = GameManager.SharedInstance ();
 		switch (type) {
 			case powerupType.MAGNET:
+				// A magnet picked up while one is on starts its time and its blinking over.
+				gm.magnet.acumTime = 0f;
+				gm.magnetIntermittence = false;
+				if (gm.magnet.carryingPlayer) {
+					gm.magnet.carryingPlayer.SetupMagnet (true, true);
+				}
 				gm.IsMagnetActive = true;
 				break;
 			case powerupType.SHIELD:

@@ -255,6 +255,22 @@ public class DisciplineTests : GameTest
 	}
 
 	[Fact]
+	public void ASecondMagnetStartsItsTimeOver ()
+	{
+		PlayUnhurt ();
+		gm.partialScoreLimitToChangeMinigame = 1e6f;
+		gm.MagnetLevel = 1;
+		Powerup magnet = gm.poolManagerItems.powerups.Find (p => p.type == PU.MAGNET);
+		IntermittentEffect blinking = gm.minigame01Manager.players [2].magnet.GetComponent<IntermittentEffect> ();
+		magnet.Activate ();
+		PlayerLoop.Run (9f);
+		Assert.True (blinking.isIntermittent);
+		magnet.Activate ();
+		PlayerLoop.Run (2f);
+		Assert.True (gm.IsMagnetActive && !blinking.isIntermittent);
+	}
+
+	[Fact]
 	public void PowerupsLieOnTheTracksAndTurnOnWhenPickedUp ()
 	{
 		foreach (string level in new string[] { "MagnetLevel", "BoostLevel", "ShieldLevel", "Coinsx2Level" })
