@@ -148,8 +148,9 @@ public class Obstacle : MonoBehaviour
 	{
 		Vector3 scale = box.transform.localScale;
 		Vector3 half = new Vector3 (box.size.x * scale.x, box.size.y * scale.y, box.size.z * scale.z) * 0.5f;
-		min = box.transform.position + box.center - half;
-		max = box.transform.position + box.center + half;
+		Vector3 center = box.transform.position + new Vector3 (box.center.x * scale.x, box.center.y * scale.y, box.center.z * scale.z);
+		min = center - half;
+		max = center + half;
 	}
 
 	/// <summary>

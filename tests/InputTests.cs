@@ -56,6 +56,23 @@ public class InputTests : GameTest
 	}
 
 	[Fact]
+	public void ACrouchedBodyPassesUnderWhatHangsOverIt ()
+	{
+		Play ();
+		gm.ChangeMinigame (GameManager.minigameType.MINIGAME02, true, true);
+		PlayerController rider = gm.minigame02Manager.players [0];
+		Swipe (0f, -100f);
+		// Something hanging 0.9 to 1.9 above the road, just ahead of the rider.
+		Obstacle hung = gm.levelManager.trackList.SelectMany (t => t.GetComponentsInChildren<Obstacle> ()).First ();
+		BoxCollider box = hung.GetComponent<BoxCollider> ();
+		box.center = new Vector3 (0f, 1.4f, 0f);
+		box.size = Vector3.one;
+		hung.transform.position = rider.mTransform.position + new Vector3 (0f, 0f, 2f);
+		PlayerLoop.Run (0.3f);
+		Assert.True (rider.isAlive && rider.mTransform.position.z > hung.transform.position.z + 1f);
+	}
+
+	[Fact]
 	public void APauseOrBlockedControlsStopTheMoves ()
 	{
 		ShopManager.instance.bombCount = 1;
