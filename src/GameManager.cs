@@ -4090,7 +4090,7 @@ public class GameManager : MonoBehaviour
 					spawningPowerups.Add (Powerup.powerupType.BOOSTMG1);
 				}
 		    }
-		    else if (rand <= curBoostSpawnProc) {
+		    else if (rand <= cur) {
 				spawningPowerups.Add (Powerup.powerupType.BOOSTMG1);
 		    }
 		}
@@ -4106,7 +4106,7 @@ public class GameManager : MonoBehaviour
 					spawningPowerups.Add (Powerup.powerupType.BOOSTMG2);
 				}
 		    }
-		    else if (rand <= curBoostSpawnProc) {
+		    else if (rand <= cur) {
 				spawningPowerups.Add (Powerup.powerupType.BOOSTMG2);
 		    }
 		}
@@ -4122,7 +4122,7 @@ public class GameManager : MonoBehaviour
 					spawningPowerups.Add (Powerup.powerupType.BOOSTMG4);
 				}
 		    }
-		    else if (rand <= curBoostSpawnProc) {
+		    else if (rand <= cur) {
 				spawningPowerups.Add (Powerup.powerupType.BOOSTMG4);
 		    }
 		}
@@ -4138,7 +4138,7 @@ public class GameManager : MonoBehaviour
 					spawningPowerups.Add (Powerup.powerupType.SHIELD);
 				}
 		    }
-		    else if (rand <= curTempShieldSpawnProc) {
+		    else if (rand <= cur) {
 				spawningPowerups.Add (Powerup.powerupType.SHIELD);
 		    }
 		}
@@ -4154,7 +4154,7 @@ public class GameManager : MonoBehaviour
 					spawningPowerups.Add (Powerup.powerupType.COINSX2);
 				}
 		    }
-		    else if (rand <= curCoinsx2PowerupSpawnProc) {
+		    else if (rand <= cur) {
 				spawningPowerups.Add (Powerup.powerupType.COINSX2);
 		    }
 		}

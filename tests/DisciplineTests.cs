@@ -164,6 +164,11 @@ public class DisciplineTests : GameTest
 		List<PU> picks = Enumerable.Range (0, 1000).Select (i => gm.GetRandomPowerupType ()).ToList ();
 		Assert.InRange (picks.Count (p => p == PU.BOOSTMG1), 200, 300);
 		Assert.Equal (1000, picks.Count (p => p == PU.BOOSTMG1 || p == PU.NONE));
+		// Above speed 37 every chance falls by 1/90 a unit: at 60 a quarter chance is gone.
+		gm.ShieldLevel = gm.Coinsx2Level = 1;
+		gm.curTempShieldSpawnProc = gm.curCoinsx2PowerupSpawnProc = 0.25f;
+		gm.CurGameSpeed = 60f;
+		Assert.All (Enumerable.Range (0, 100), i => Assert.Equal (PU.NONE, gm.GetRandomPowerupType ()));
 		gm.ToggleTutorial (true);
 		gm.curMagnetSpawnProc = 1f;
 		Assert.Equal (PU.NONE, gm.GetRandomPowerupType ());
