@@ -841,10 +841,10 @@ public class GameManager : MonoBehaviour
 			return;
 		
 	    if (!forcedChange) {
-			// Reads the local z of the switch trigger on the front track, so the new minigame can
-			// be placed just before it (switchPositionZ - 4 below).
-			if (levelManager.trackList.Count > 0) {
-				if (levelManager.trackList[0] != null && levelManager.trackList[0].special == Track.trackSpecial.SWITCH && levelManager.trackList[0].minigameSwitchTrigger) {
+			// Reads the local z of the switch trigger on the front track (the next one when the front
+			// is no switch), so the new minigame can be placed just before it (switchPositionZ - 4 below).
+			if (levelManager.trackList.Count > 0 && levelManager.trackList[0] != null && levelManager.trackList[0].special == Track.trackSpecial.SWITCH) {
+				if (levelManager.trackList[0].minigameSwitchTrigger) {
 				    switchPositionZ = levelManager.trackList[0].minigameSwitchTrigger.localPosition.z;
 				}
 			}

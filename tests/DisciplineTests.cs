@@ -39,6 +39,18 @@ public class DisciplineTests : GameTest
 	}
 
 	[Fact]
+	public void ASwitchOnTheNextTrackPlacesTheNewDisciplineBeforeItsTrigger ()
+	{
+		PlayUnhurt ();
+		List<Track> tracks = gm.levelManager.trackList;
+		gm.PartialScore = gm.partialScoreLimitToChangeMinigame;
+		RunWhile (() => tracks [1].special != Track.trackSpecial.SWITCH);
+		float triggerZ = tracks [1].minigameSwitchTrigger.localPosition.z;
+		gm.MinigameSwitch ();
+		Assert.Equal (triggerZ - 4f, gm.currentMinigameManager.mTransform.position.z);
+	}
+
+	[Fact]
 	public void SwitchesWaitFiveSecondsAndGoRoundTheSequence ()
 	{
 		PlayUnhurt ();
