@@ -410,7 +410,7 @@ public class GameManager : MonoBehaviour
 				// During a bomb, score keeps accruing even though normal play bookkeeping (speed
 				// ramp, powerup timers, coin colours) is skipped.
 				AddScore (scoreFactor * CurGameSpeed * Time.deltaTime, true);
-				// The bomb flight ends once it has covered bombDistance of boosted score. If the
+				// The bomb flight ends once it has covered bombDistance of raw score. If the
 				// player is still above a SWITCH or T track, the stop is pushed back 25 units each
 				// step so the landing does not happen on a junction.
 				if (curBombAcumDistance >= bombDistance) {
@@ -570,7 +570,7 @@ public class GameManager : MonoBehaviour
 		}
 		if (isBombBoostActive) {
 			tempMult += .5f;
-			curBombAcumDistance += scoreToAdd * tempMult;
+			curBombAcumDistance += scoreToAdd;
 		}
 
 		singleScore += scoreToAdd * tempMult;
@@ -2293,6 +2293,7 @@ public class GameManager : MonoBehaviour
 
 		    if (currentMinigameManager.players [i].currentCosmetic != PlayerController.cosmetic.NONE && !achievementGiven) {
 				GameSocialManager.CompleteAchievement ("ACHIEVEMENT_ID_11", true);
+				achievementGiven = true;
 		    }
 		}
 
@@ -2851,7 +2852,7 @@ public class GameManager : MonoBehaviour
 				}
 
 				if (deathObstacle) {
-				    MovingObstacle mobs = GetComponent<MovingObstacle> ();
+				    MovingObstacle mobs = deathObstacle.GetComponent<MovingObstacle> ();
 				    if (mobs) {
 						mobs.KillObstacle ();
 				    }
