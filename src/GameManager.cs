@@ -4341,7 +4341,7 @@ public class GameManager : MonoBehaviour
 		List<int> mgs = new List<int> ();
 
 		// The first entry is either the given type or a random one. Random picks never choose
-		// index 2, so MINIGAME03 is never drawn. The first value ever chosen is kept in
+		// MINIGAME03. The first value ever chosen is kept in
 		// FirstMinigameEver.
 		if (mg01 != minigameType.RANDOM) {
 		    mgs.Add ((int)mg01);
@@ -4353,7 +4353,7 @@ public class GameManager : MonoBehaviour
 		    int rand;
 		    do {
 				rand = Random.Range (0, 4);
-		    } while (mgs.Contains (rand) || rand == 2);
+		    } while (mgs.Contains (rand) || rand == (int)minigameType.MINIGAME03);
 		    
 		    mgs.Add (rand);
 		    minigameSequence.Add ((minigameType)rand);
@@ -4370,12 +4370,12 @@ public class GameManager : MonoBehaviour
 		}
 
 		// The list is filled to three distinct disciplines. Outside the tutorial, random picks
-		// that are duplicates or index 2 are retried. The tutorial uses a fixed rotation from the
+		// that are duplicates or MINIGAME03 are retried. The tutorial uses a fixed rotation from the
 		// first entry.
 		while (minigameSequence.Count < 3) {
 		    if (!isTutorialActive) {
 				int rand = Random.Range (0, 4);
-				if (!mgs.Contains (rand) && rand != 2) {
+				if (!mgs.Contains (rand) && rand != (int)minigameType.MINIGAME03) {
 				    mgs.Add (rand);
 				    minigameSequence.Add ((minigameType)rand);
 				}
